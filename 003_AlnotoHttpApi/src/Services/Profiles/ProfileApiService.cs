@@ -1,0 +1,112 @@
+/*
+ * Wraps the account endpoints: sending and checking verification codes, registering, logging in,
+ * reading user info and sending feedback. Each call builds a request, posts any input as JSON and
+ * returns the code/msg/data envelope. The four calls that take account input go through
+ * ParseResponse, so a rejected request still yields the server's error envelope. The header set by
+ * AddToken rides on every later request through this client until RemoveToken.
+ */
+using System;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Alnoto.HttpApi.Contracts.Profiles;
+using Newtonsoft.Json;
+using RestSharp;
+
+namespace Alnoto.HttpApi.Services.Profiles;
+
+public class ProfileApiService : IProfileApiService
+{
+    private protected readonly IRestClient RestClient;
+
+    public ProfileApiService(
+        IRestClient restClient)
+    {
+        RestClient = restClient;
+    }
+
+    /// <summary>
+    /// 统一处理RestSharp响应，解析Content中的JSON数据
+    /// </summary>
+    private static Contracts.Core.ResultDto<T> ParseResponse<T>(RestResponse<Contracts.Core.ResultDto<T>> response)
+    {
+        // A 2xx status uses the envelope RestSharp already deserialized.
+        if (response.IsSuccessStatusCode)
+        {
+            return response.Data;
+        }
+
+        // A failure with no body, such as an unreachable host, yields null, so callers must check
+        // for null before reading Code.
+        if (string.IsNullOrEmpty(response.Content))
+        {
+            return null;
+        }
+
+        // An error status with a body is parsed from the raw text after Regex.Unescape converts
+        // backslash escape sequences into their characters; a body that is not valid JSON throws
+        // from JsonConvert.
+        return JsonConvert.DeserializeObject<Contracts.Core.ResultDto<T>>(Regex.Unescape(response.Content));
+    }
+        
+    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.VerificationCodeDto>> GetVerificationCodeAsync(GetVerificationCodeInput input)
+    {
+        var request = new RestRequest("users/send-code", Method.Post)
+            .AddJsonBody(input);
+        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.VerificationCodeDto>>(request);
+        return ParseResponse(response);
+    }
+        
+    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.CheckVerificationCodeDto>> CheckVerificationCodeAsync(CheckVerificationCodeInput input)
+    {
+        var request = new RestRequest("users/check-code", Method.Post)
+            .AddJsonBody(input);
+        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.CheckVerificationCodeDto>>(request);
+        return ParseResponse(response);
+    }
+        
+    public async Task<Contracts.Core.ResultDto<string>> CreateUserAsync(CreateUserInput input)
+    {
+        var request = new RestRequest("users/register", Method.Post)
+            .AddJsonBody(input);
+        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<string>>(request);
+        return ParseResponse(response);
+    }
+        
+    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.LoginUserDto>> LoginUserAsync(LoginUserInput input)
+    {
+        var request = new RestRequest("users/login", Method.Post)
+            .AddJsonBody(input);
+        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.LoginUserDto>>(request);
+        return ParseResponse(response);
+    }
+        
+    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.UserInfoDto>> GetUserInfoAsync()
+    {
+        var request = new RestRequest("/user/info", Method.Get);
+        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.UserInfoDto>>(request);
+        // Returns Data directly, without the ParseResponse fallback for error bodies.
+        return response.Data;
+    }
+        
+    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.CreateFeedbackDto>> CreateFeedbackAsync(CreateFeedbackInput input)
+    {
+        var request = new RestRequest("feedbacks", Method.Post)
+            .AddJsonBody(input);
+        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.CreateFeedbackDto>>(request);
+        return response.Data;
+    }
+
+    public void AddToken(string token)
+    {
+        // Stored as a client default, so every later request through this instance carries it;
+        // token "abc" is sent as "Bearer abc".
+        RestClient.AddDefaultHeader("Authorization", "Bearer " + token);
+    }
+
+    public void RemoveToken()
+    {
+        // Drops the default header by name and type, so later requests go out without
+        // Authorization.
+        RestClient.DefaultParameters.RemoveParameter("Authorization", ParameterType.HttpHeader);
+    }
+}

@@ -1,0 +1,17 @@
+namespace Alnoto.Infrastructure.Attributes.Gamepads
+{
+    /// <summary>
+    /// 手柄按键状态
+    /// </summary>
+    public enum GamepadKeyState : byte
+    {
+        /// <summary>
+        /// 按键松开
+        /// </summary>
+        KeyUp,
+        /// <summary>
+        /// 按键按下
+        /// </summary>
+        KeyDown
+    }
+}

@@ -1,0 +1,206 @@
+/*
+ * Gives each gamepad, mouse and keyboard key a byte code. Every member before L3D_UP takes the
+ * previous value plus one, so adding, removing or moving any of them shifts the code of every
+ * later member through M6.
+ */
+namespace Alnoto.Infrastructure.Attributes.Gamepads
+{
+    /// <summary>
+    /// 手柄按键类型
+    /// </summary>
+    public enum GamepadKeyType : byte
+    {
+        /// <summary>
+        /// 保留
+        /// </summary>
+        Default,
+        /// <summary>
+        /// A键
+        /// </summary>
+        A,
+        /// <summary>
+        /// B键
+        /// </summary>
+        B,
+        /// <summary>
+        /// X键
+        /// </summary>
+        X,
+        /// <summary>
+        /// Y键
+        /// </summary>
+        Y,
+        /// <summary>
+        /// L1键
+        /// </summary>
+        L1,
+        /// <summary>
+        /// R1键
+        /// </summary>
+        R1,
+        /// <summary>
+        /// L2键
+        /// </summary>
+        L2,
+        /// <summary>
+        /// R2键
+        /// </summary>
+        R2,
+        /// <summary>
+        /// BACK
+        /// </summary>
+        Select,
+        /// <summary>
+        /// START
+        /// </summary>
+        Start,
+        /// <summary>
+        /// L3键
+        /// </summary>
+        L3,
+        /// <summary>
+        /// R3键
+        /// </summary>
+        R3,
+        /// <summary>
+        /// 下
+        /// </summary>
+        Down,
+        /// <summary>
+        /// 上
+        /// </summary>
+        Up,
+        /// <summary>
+        /// 右
+        /// </summary>
+        Right,
+        /// <summary>
+        /// 左
+        /// </summary>
+        Left,
+        /// <summary>
+        /// HOME
+        /// </summary>
+        Home,
+        /// <summary>
+        /// L3D
+        /// </summary>
+        L3D,
+        /// <summary>
+        /// R3D
+        /// </summary>
+        R3D,
+        /// <summary>
+        /// Numbering continues without gaps from R3D = 19, so L4 is 20, F1 is 28, NUM1 is 40 and KQ
+        /// is 50.
+        /// </summary>
+        L4,
+        R4,
+        L5,
+        R5,
+        MLB,
+        MMB,
+        MRB,
+        MCUR,
+        F1,
+        F2,
+        F3,
+        F4,
+        F5,
+        F6,
+        F7,
+        F8,
+        F9,
+        F10,
+        F11,
+        F12,
+        NUM1,
+        NUM2,
+        NUM3,
+        NUM4,
+        NUM5,
+        NUM6,
+        NUM7,
+        NUM8,
+        NUM9,
+        NUM0,
+        KQ,
+        KW,
+        KE,
+        KR,
+        KT,
+        KY,
+        KU,
+        KI,
+        KO,
+        KP,
+        KA,
+        KS,
+        KD,
+        KF,
+        KG,
+        KH,
+        KJ,
+        KK,
+        KL,
+        KZ,
+        KX,
+        KC,
+        KV,
+        KB,
+        KN,
+        KM,
+        /// <summary>
+        /// Counting on from KM = 75, ESC is 76 and RENTER ends the keyboard run at 91.
+        /// </summary>
+        ESC,
+        TAB,
+        CAPS,
+        LSHIFT,
+        LCTRL,
+        LATL,
+        SPACE,
+        RALT,
+        RCTRL,
+        RSHIFT,
+        LENTER,
+        ARROW_UP,
+        ARROW_DOWN,
+        ARROW_LEFT,
+        ARROW_RIGHT,
+        RENTER,
+        Sensor,
+        Minus,
+        Plus,
+        Cap,
+        Turbo,
+        ML,
+        MR,
+        Mode,
+        Fn,
+        SL,
+        SR,
+        /// <summary>
+        /// M1 to M6 take 103 through 108, the last implicit values.
+        /// </summary>
+        M1,
+        M2,
+        M3,
+        M4,
+        M5,
+        M6,
+        /// <summary>
+        /// The explicit 111 leaves 109 and 110 unused and pins the eight direction members at 111
+        /// to 118, so they keep their codes when earlier members change unless those grow past 110
+        /// and produce duplicate values; the byte base type caps any code at 255.
+        /// </summary>
+        L3D_UP = 111,
+        L3D_DOWN,
+        L3D_LEFT,
+        L3D_RIGHT,
+        R3D_UP,
+        R3D_DOWN,
+        R3D_LEFT,
+        R3D_RIGHT
+    }
+}

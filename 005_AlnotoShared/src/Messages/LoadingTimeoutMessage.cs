@@ -1,0 +1,9 @@
+/*
+ * Message type with no payload; receivers react to its type alone.
+ */
+namespace Alnoto.Shared.Messages;
+
+public class LoadingTimeoutMessage
+{
+
+}
