@@ -2048,8 +2048,8 @@ namespace Alnoto.Infrastructure.Manager
                 var keyType = (GamepadKeyType)data[i + 1];
                 switch (keyType)
                 {
-                    case GamepadKeyType.LeftTrigger:
-                    case GamepadKeyType.RightTrigger:
+                    case GamepadKeyType.L2:
+                    case GamepadKeyType.R2:
                         // A trigger record needs bytes i to i+3. Setting i to the length both
                         // breaks the switch and ends the loop.
                         if (i + 3 >= data.Length) { i = data.Length; break; }
@@ -2062,8 +2062,8 @@ namespace Alnoto.Infrastructure.Manager
                         });
                         i += 4;
                         break;
-                    case GamepadKeyType.LeftRocker:
-                    case GamepadKeyType.RightRocker:
+                    case GamepadKeyType.L3D:
+                    case GamepadKeyType.R3D:
                         // A stick record needs bytes i to i+5; a shorter tail ends parsing in the
                         // same way.
                         if (i + 5 >= data.Length) { i = data.Length; break; }
