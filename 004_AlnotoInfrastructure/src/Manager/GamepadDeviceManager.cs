@@ -541,8 +541,8 @@ namespace Alnoto.Infrastructure.Manager
                         var deviceData = GamepadInterop.receiveDeviceSupportTurboList(dataListST.ToArray(), dataListST.Count);
                         var manualBytes = new byte[deviceData.turboListLength];
                         Marshal.Copy(deviceData.turboList, manualBytes, 0, deviceData.turboListLength);
-                        var autoBytes = new byte[deviceData.turboListLength];
-                        Marshal.Copy(deviceData.turboList, autoBytes, 0, deviceData.turboListLength);
+                        var autoBytes = new byte[deviceData.autoListLength];
+                        Marshal.Copy(deviceData.autoList, autoBytes, 0, deviceData.autoListLength);
                         TaskCompletionSource<object> tcsSt;
                         if (!ResultMap.TryRemove(seq, out tcsSt) || !SeqMap.TryRemove(seq, out funcKind))
                         {
