@@ -10,7 +10,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Alnoto.Core.Helpers;
 using Alnoto.Uninstaller.Helpers;
 using Microsoft.Win32;
-using Prism.Common;
 using Prism.Navigation.Regions;
 using System;
 using System.IO;
