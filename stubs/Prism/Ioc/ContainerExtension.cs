@@ -45,6 +45,6 @@ namespace Prism.Ioc
 
         public object Resolve(Type type) => ActivatorUtilities.GetServiceOrCreateInstance(_provider, type);
 
-        public object Resolve(Type type, string name) => _provider.GetRequiredKeyedService(type, name);
+        public object Resolve(Type type, string name) => _provider.GetKeyedService(type, name);
     }
 }

@@ -44,7 +44,12 @@ namespace Prism.Navigation.Regions
 
             if (view == null)
             {
+                // As in Prism, a name that nothing is registered under navigates nowhere.
                 view = ContainerLocator.Container.Resolve(typeof(object), target);
+                if (view == null)
+                {
+                    return;
+                }
                 _views.Add((target, view));
             }
 
