@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
+using Alnoto.Core;
 using Alnoto.Infrastructure.Attributes.Gamepads;
 using Alnoto.Shared.Models.Gamepads;
 using Alnoto.Shared.Models.Keyboards;
@@ -186,24 +187,24 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X, GamepadKeyType.Y,
-                    GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown, GamepadKeyType.LeftThumbRight,
-                    GamepadKeyType.LeftThumbLeft, GamepadKeyType.LeftThumb, GamepadKeyType.RightThumb
+                    GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN, GamepadKeyType.L3D_RIGHT,
+                    GamepadKeyType.L3D_LEFT, GamepadKeyType.L3, GamepadKeyType.R3
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.LeftThumbRight, GamepadKeyType.LeftThumbLeft, GamepadKeyType.LeftThumb,
-                    GamepadKeyType.RightThumb, GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L3D_RIGHT, GamepadKeyType.L3D_LEFT, GamepadKeyType.L3,
+                    GamepadKeyType.R3, GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -296,24 +297,24 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X, GamepadKeyType.Y,
-                    GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown, GamepadKeyType.LeftThumbRight,
-                    GamepadKeyType.LeftThumbLeft
+                    GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN, GamepadKeyType.L3D_RIGHT,
+                    GamepadKeyType.L3D_LEFT
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.LeftThumbRight, GamepadKeyType.LeftThumbLeft,
-                    GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L3D_RIGHT, GamepadKeyType.L3D_LEFT,
+                    GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -373,7 +374,7 @@ public static class DeviceData
                     LeftOuterDiameter = 0,
                     RightOuterDiameter = 0
                 },
-                lightImg: new BitmapImage(
+                lightImage: new BitmapImage(
                     new Uri(ImagePath +
                             "/Gamepads/vid_0x1001-pid_0x2017_light.png"))),
 
@@ -408,22 +409,22 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -515,22 +516,22 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -903,24 +904,24 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X, GamepadKeyType.Y,
-                    GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown, GamepadKeyType.LeftThumbRight,
-                    GamepadKeyType.LeftThumbLeft, GamepadKeyType.LeftThumb, GamepadKeyType.RightThumb
+                    GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN, GamepadKeyType.L3D_RIGHT,
+                    GamepadKeyType.L3D_LEFT, GamepadKeyType.L3, GamepadKeyType.R3
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.LeftThumbRight, GamepadKeyType.LeftThumbLeft, GamepadKeyType.LeftThumb,
-                    GamepadKeyType.RightThumb, GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L3D_RIGHT, GamepadKeyType.L3D_LEFT, GamepadKeyType.L3,
+                    GamepadKeyType.R3, GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -1013,24 +1014,24 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X, GamepadKeyType.Y,
-                    GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown, GamepadKeyType.LeftThumbRight,
-                    GamepadKeyType.LeftThumbLeft
+                    GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN, GamepadKeyType.L3D_RIGHT,
+                    GamepadKeyType.L3D_LEFT
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.LeftThumbRight, GamepadKeyType.LeftThumbLeft,
-                    GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L3D_RIGHT, GamepadKeyType.L3D_LEFT,
+                    GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -1090,7 +1091,7 @@ public static class DeviceData
                     LeftOuterDiameter = 0,
                     RightOuterDiameter = 0
                 },
-                lightImg: new BitmapImage(
+                lightImage: new BitmapImage(
                     new Uri(ImagePath +
                             "/Gamepads/vid_0x1001-pid_0x2017_light.png"))),
 
@@ -1126,22 +1127,22 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings
@@ -1234,22 +1235,22 @@ public static class DeviceData
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadRight,
-                    GamepadKeyType.DpadLeft, GamepadKeyType.DpadDown, GamepadKeyType.DpadUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Right,
+                    GamepadKeyType.Left, GamepadKeyType.Down, GamepadKeyType.Up,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN
                 },
                 //键盘键位（排列顺序为实际激光触发排列顺序，和预制配置中的实际激光触发键值对应以处理多键判断）
                 new List<GamepadKeyType>
                 {
                     GamepadKeyType.A, GamepadKeyType.B, GamepadKeyType.X,
-                    GamepadKeyType.Y, GamepadKeyType.LeftButton, GamepadKeyType.RightButton,
-                    GamepadKeyType.LeftTrigger, GamepadKeyType.RightTrigger, GamepadKeyType.DpadLeft,
-                    GamepadKeyType.DpadRight, GamepadKeyType.DpadUp, GamepadKeyType.DpadDown,
-                    GamepadKeyType.Back, GamepadKeyType.Start,
-                    GamepadKeyType.PaddleLeftUp, GamepadKeyType.PaddleRightUp,
-                    GamepadKeyType.LeftThumbUp, GamepadKeyType.LeftThumbDown,
-                    GamepadKeyType.PaddleLeftDown, GamepadKeyType.PaddleRightDown
+                    GamepadKeyType.Y, GamepadKeyType.L1, GamepadKeyType.R1,
+                    GamepadKeyType.L2, GamepadKeyType.R2, GamepadKeyType.Left,
+                    GamepadKeyType.Right, GamepadKeyType.Up, GamepadKeyType.Down,
+                    GamepadKeyType.Select, GamepadKeyType.Start,
+                    GamepadKeyType.L4, GamepadKeyType.R4,
+                    GamepadKeyType.L3D_UP, GamepadKeyType.L3D_DOWN,
+                    GamepadKeyType.L5, GamepadKeyType.R5
                 },
                 42,
                 new DefaultRockerSettings

@@ -131,16 +131,16 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
                         break;
                     // Any key type not listed in this switch is ignored silently, because there is
                     // no default branch.
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.LT:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L2:
                         vm.CanTurboLT = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.RT:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R2:
                         vm.CanTurboRT = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.LB:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L1:
                         vm.CanTurboLB = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.RB:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R1:
                         vm.CanTurboRB = true;
                         break;
                     case Infrastructure.Attributes.Gamepads.GamepadKeyType.Up:
@@ -238,16 +238,16 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
                     case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super4:
                         // 这些键不处理连发
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.LT:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L2:
                         vm.TurboLT = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.RT:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R2:
                         vm.TurboRT = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.LB:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L1:
                         vm.TurboLB = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.RB:
+                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R1:
                         vm.TurboRB = turboType;
                         break;
                     case Infrastructure.Attributes.Gamepads.GamepadKeyType.Up:
@@ -949,10 +949,10 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.B => vm.GamepadKeyB,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.X => vm.GamepadKeyX,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.Y => vm.GamepadKeyY,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.LB => vm.GamepadKeyLB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.RB => vm.GamepadKeyRB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.LT => vm.GamepadKeyLT,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.RT => vm.GamepadKeyRT,
+                Infrastructure.Attributes.Gamepads.GamepadKeyType.L1 => vm.GamepadKeyLB,
+                Infrastructure.Attributes.Gamepads.GamepadKeyType.R1 => vm.GamepadKeyRB,
+                Infrastructure.Attributes.Gamepads.GamepadKeyType.L2 => vm.GamepadKeyLT,
+                Infrastructure.Attributes.Gamepads.GamepadKeyType.R2 => vm.GamepadKeyRT,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.Up => vm.GamepadKeyUp,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.Down => vm.GamepadKeyDown,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.Left => vm.GamepadKeyLeft,
@@ -977,8 +977,8 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.Brightness => Infrastructure.Attributes.Gamepads.GamepadKeyType.Brightness,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.HotSwapMode => Infrastructure.Attributes.Gamepads.GamepadKeyType.HotSwapMode,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.CoreReset => Infrastructure.Attributes.Gamepads.GamepadKeyType.CoreReset,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseLeft => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseLeft,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseRight => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseRight,
+                Infrastructure.Attributes.Gamepads.GamepadKeyType.MLB => Infrastructure.Attributes.Gamepads.GamepadKeyType.MLB,
+                Infrastructure.Attributes.Gamepads.GamepadKeyType.MRB => Infrastructure.Attributes.Gamepads.GamepadKeyType.MRB,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelUp => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelUp,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelDown => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelDown,
                 Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelLeft => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelLeft,

@@ -201,6 +201,26 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         R3D_UP,
         R3D_DOWN,
         R3D_LEFT,
-        R3D_RIGHT
+        R3D_RIGHT,
+        /// <summary>
+        /// Keys the shared part (005) names that the members above lack. Their device codes are not
+        /// known here, so they take the free codes after R3D_RIGHT (119 to 132) and clash with no
+        /// key above. Minus2 and Plus2 are the device's second codes for Minus and Plus; FnCombo is
+        /// its second code for Fn.
+        /// </summary>
+        Minus2,
+        Plus2,
+        Super1,
+        Super2,
+        Super3,
+        Super4,
+        Brightness,
+        HotSwapMode,
+        CoreReset,
+        MouseWheelUp,
+        MouseWheelDown,
+        MouseWheelLeft,
+        MouseWheelRight,
+        FnCombo
     }
 }

@@ -19,7 +19,7 @@ namespace Alnoto.Shared.Controls.Gamepads;
 public class GamepadKeyTemplateSelector : DataTemplateSelector
 {
     /// <summary>
-    /// Returned for GamepadKeyType.Unknown, for enum values with no arm of their own, and for any
+    /// Returned for GamepadKeyType.Default, for enum values with no arm of their own, and for any
     /// item that is not a GamepadKeyType. If it is left unset, all of these cases return null.
     /// </summary>
     public DataTemplate DefaultTemplate { get; set; }
@@ -191,12 +191,12 @@ public class GamepadKeyTemplateSelector : DataTemplateSelector
     {
         // The type pattern matches only a boxed GamepadKeyType, so an underlying integer is never
         // converted to the enum. The static using lets the arms name enum members without
-        // qualification. Unknown maps to DefaultTemplate explicitly. The discard arm must stay
+        // qualification. Default maps to DefaultTemplate explicitly. The discard arm must stay
         // last: it catches undefined casts such as (GamepadKeyType)999, and placed earlier it
         // would make the arms after it unreachable.
         return item is Infrastructure.Attributes.Gamepads.GamepadKeyType gamepadKeyType ? gamepadKeyType switch
         {
-            Unknown => DefaultTemplate,
+            Default => DefaultTemplate,
             A => ATemplate,
             B => BTemplate,
             X => XTemplate,

@@ -757,17 +757,16 @@ namespace Alnoto.Shared.Controls.Gamepads
                 BImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.B);
                 XImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.X);
                 YImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Y);
-                // LB and RB take the L1 and R1 keys, the four direction properties take the Hat
-                // keys, and HomeImageSource takes the Mode key.
+                // LB and RB take the L1 and R1 keys.
                 LBImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.L1);
                 RBImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.R1);
-                UpImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.HatUp);
-                DownImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.HatDown);
-                LeftImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.HatLeft);
-                RightImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.HatRight);
+                UpImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Up);
+                DownImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Down);
+                LeftImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Left);
+                RightImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Right);
                 SelectImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Select);
                 StartImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Start);
-                HomeImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Mode);
+                HomeImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Home);
                 FnImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Fn);
                 TurboImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.Turbo);
                 M3ImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.M3);

@@ -7,7 +7,6 @@
  */
 using System;
 using System.Linq;
-using HidLibrary;
 using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace Alnoto.Shared.Models.Mouses

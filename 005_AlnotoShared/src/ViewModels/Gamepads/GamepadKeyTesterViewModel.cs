@@ -139,7 +139,7 @@ namespace Alnoto.Shared.ViewModels.Gamepads
                 case GamepadBasicKeyAction basicAction:
                     // Only the Down state counts as pressed; every other key state clears the
                     // flag.
-                    UpdateButtonState(basicAction.Key, basicAction.KeyState == GamepadKeyState.Down);
+                    UpdateButtonState(basicAction.Key, basicAction.KeyState == GamepadKeyState.KeyDown);
                     break;
                 case GamepadTriggerKeyAction triggerAction:
                     UpdateTriggerValue(triggerAction.Key, triggerAction.CalibratedValue);
@@ -255,11 +255,11 @@ namespace Alnoto.Shared.ViewModels.Gamepads
             {
                 // X and Y are assigned one after the other, each raising its own notification, so
                 // a handler reacting to the X change still sees the old Y.
-                case GamepadKeyType.LeftJoyStick:
+                case GamepadKeyType.L3D:
                     LeftJoystickX = x;
                     LeftJoystickY = y;
                     break;
-                case GamepadKeyType.RightJoyStick:
+                case GamepadKeyType.R3D:
                     RightJoystickX = x;
                     RightJoystickY = y;
                     break;
