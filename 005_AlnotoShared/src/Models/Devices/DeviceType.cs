@@ -10,5 +10,6 @@ public enum DeviceType
     /// <summary>
     /// Steam 虚拟手柄
     /// </summary>
-    SteamVirtualGamepad
+    SteamVirtualGamepad,
+    Mouse
 }
