@@ -99,25 +99,9 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
     /// </summary>
     private void RefreshDevices()
     {
-        var found = new List<DeviceModel>();
-        foreach (var info in DeviceData.Gamepad.SupportedList)
-        {
-            found.AddRange(HidDeviceHelper.LoadConnectedDevices([info.CreateDeviceParameters()]).Select(hidDevice =>
-            {
-                var device = GamepadDeviceHelper.CreateGamepadDevice(info);
-                device.HidDevice = hidDevice;
-                return device;
-            }));
-        }
-        foreach (var info in DeviceData.Mouse.SupportedList)
-        {
-            found.AddRange(HidDeviceHelper.LoadConnectedDevices([info.CreateDeviceParameters()]).Select(hidDevice =>
-            {
-                var device = MouseDeviceHelper.CreateMouseDevice(info);
-                device.HidDevice = hidDevice;
-                return device;
-            }));
-        }
+        var found = Connected(DeviceData.Gamepad.SupportedList, GamepadDeviceHelper.CreateGamepadDevice)
+            .Concat(Connected(DeviceData.Mouse.SupportedList, MouseDeviceHelper.CreateMouseDevice))
+            .ToList();
 
         foreach (var gone in Devices.Where(device => !found.Any(item => item.HidDevice.DevicePath == device.HidDevice.DevicePath)).ToList())
         {
@@ -129,5 +113,19 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
         {
             Devices.Add(device);
         }
+    }
+
+    /// <summary>
+    /// A device model, made by create, for each connected HID device of each supported entry.
+    /// </summary>
+    private static IEnumerable<DeviceModel> Connected<TInfo>(IEnumerable<TInfo> supportedList, Func<TInfo, DeviceModel> create)
+        where TInfo : DeviceInfoModel
+    {
+        return supportedList.SelectMany(info => HidDeviceHelper.LoadConnectedDevices([info.CreateDeviceParameters()]).Select(hidDevice =>
+        {
+            var device = create(info);
+            device.HidDevice = hidDevice;
+            return device;
+        }));
     }
 }

@@ -26,6 +26,7 @@ public partial class ModalViewModel : ObservableObject, IDialogAware
     private string? _confirmText;
 
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(HasCancel))]
     private string? _cancelText;
 
     [ObservableProperty]
@@ -54,6 +55,5 @@ public partial class ModalViewModel : ObservableObject, IDialogAware
         ConfirmText = parameters.GetValue<string>("ConfirmText");
         CancelText = parameters.GetValue<string>("CancelText");
         IconText = IconTexts[Math.Min(parameters.GetValue<byte>("IconType"), (byte)(IconTexts.Length - 1))];
-        OnPropertyChanged(nameof(HasCancel));
     }
 }
