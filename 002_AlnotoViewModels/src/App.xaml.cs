@@ -1,7 +1,8 @@
 /*
  * Starts the program: registers the storage, cloud API and shared services and the device
- * managers that the view models take, the home screen for navigation and the modal dialog, loads
- * the language and shows the shell, which opens on the home screen.
+ * managers that the view models take, the home and profile sync screens for navigation and the
+ * modal and sign-in dialogs, loads the language, starts SyncService (so it hears the profile
+ * screens' messages) and shows the shell, which opens on the home screen.
  */
 using System.Windows;
 using Alnoto.HttpApi;
@@ -12,6 +13,7 @@ using Alnoto.HttpApi.Services.Configs;
 using Alnoto.HttpApi.Services.Profiles;
 using Alnoto.HttpApi.Services.Updates;
 using Alnoto.Infrastructure.Manager;
+using Alnoto.Services;
 using Alnoto.Shared.Mappers;
 using Alnoto.Shared.Services;
 using Alnoto.Storage.Contracts.Configs;
@@ -23,9 +25,11 @@ using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
+using Alnoto.ViewModels.Profiles;
 using Alnoto.Views;
 using Alnoto.Views.Configs;
 using Alnoto.Views.Dialogs;
+using Alnoto.Views.Profiles;
 using AutoMapper;
 using LiteDB;
 using Prism;
@@ -65,17 +69,21 @@ public partial class App : PrismApplication
         containerRegistry.RegisterSingleton<IModalService, ModalService>();
         containerRegistry.RegisterSingleton<IGamepadHardwareLoader, GamepadHardwareLoader>();
         containerRegistry.RegisterInstance(MouseDeviceManager.Instance);
+        containerRegistry.RegisterSingleton<SyncService>();
 
         var dialogService = new DialogService(type => Container.Resolve(type));
         dialogService.RegisterDialog<ModalView, ModalViewModel>();
+        dialogService.RegisterDialog<LoginView, LoginViewModel>();
         containerRegistry.RegisterInstance<IDialogService>(dialogService);
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
+        containerRegistry.RegisterForNavigation<ConfigSyncView, ConfigSyncViewModel>();
     }
 
     protected override Window CreateShell()
     {
         Container.Resolve<ILanguageService>().LoadLanguage(LanguageCode);
+        Container.Resolve<SyncService>();
         return Container.Resolve<MainWindow>();
     }
 }

@@ -3,7 +3,7 @@
  * gamepads and mice, answers DeviceListRequestMessage with it and sends DeviceDisconnectMessage when
  * one goes away. It shows the loading overlay between StartLoadingMessage and StopLoadingMessage,
  * sending LoadingTimeoutMessage if it stays up too long, and its home action sends GotoHomeMessage
- * and shows the home screen.
+ * and shows the home screen. Two more actions show the profile sync screen and the sign-in dialog.
  */
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
@@ -15,9 +15,12 @@ using Alnoto.Shared.Helpers.Device;
 using Alnoto.Shared.Messages;
 using Alnoto.Shared.Models.Devices;
 using Alnoto.Views.Configs;
+using Alnoto.Views.Dialogs;
+using Alnoto.Views.Profiles;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using Prism.Dialogs;
 using Prism.Navigation;
 using Prism.Navigation.Regions;
 
@@ -29,6 +32,7 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
     private static readonly TimeSpan DevicePollInterval = TimeSpan.FromSeconds(2);
 
     private readonly IRegionManager _regionManager;
+    private readonly IDialogService _dialogService;
     private readonly DispatcherTimer _loadingTimer = new DispatcherTimer { Interval = LoadingTimeout };
     private readonly DispatcherTimer _deviceTimer = new DispatcherTimer { Interval = DevicePollInterval };
 
@@ -40,9 +44,10 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
 
     public ObservableCollection<DeviceModel> Devices { get; } = new ObservableCollection<DeviceModel>();
 
-    public MainWindowViewModel(IRegionManager regionManager, MouseDeviceManager mouseDeviceManager)
+    public MainWindowViewModel(IRegionManager regionManager, MouseDeviceManager mouseDeviceManager, IDialogService dialogService)
     {
         _regionManager = regionManager;
+        _dialogService = dialogService;
         _loadingTimer.Tick += (_, _) =>
         {
             _loadingTimer.Stop();
@@ -70,6 +75,18 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
     {
         Messenger.Send(new GotoHomeMessage());
         GoHome();
+    }
+
+    [RelayCommand]
+    private void GotoConfigSync()
+    {
+        _regionManager.RequestNavigate("MainRegion", nameof(ConfigSyncView));
+    }
+
+    [RelayCommand]
+    private async Task LoginAsync()
+    {
+        await _dialogService.ShowDialogAsync(nameof(LoginView));
     }
 
     private void GoHome()
