@@ -2,7 +2,9 @@
  * Mouse helpers, the counterpart of GamepadDeviceHelper. CreateMouseDevice wraps a supported mouse
  * entry into a DeviceModel marked connected and not updatable; its mouse model carries the entry
  * and the product id as device id, and the name, mode and image come from the entry.
+ * GetDefaultMousePresetFunc gives the preset that gives a button back its own function.
  */
+using Alnoto.Shared.Data;
 using Alnoto.Shared.Models.Devices;
 using Alnoto.Shared.Models.Mouses;
 
@@ -24,5 +26,13 @@ public class MouseDeviceHelper
         };
 
         return deviceModel;
+    }
+
+    /// <summary>
+    /// The preset that gives a button back its own function (the Default entry of the preset list).
+    /// </summary>
+    public static MousePresetFuncModel GetDefaultMousePresetFunc()
+    {
+        return DeviceData.Mouse.PresetFuncList.First(item => item.MousePresetFuncType == MousePresetFuncType.Default);
     }
 }

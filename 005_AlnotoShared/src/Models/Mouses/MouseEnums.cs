@@ -60,5 +60,25 @@ public enum MouseActionType
     /// <summary>
     /// 未绑定
     /// </summary>
-    None
+    None,
+    /// <summary>
+    /// A preset function of DeviceData.Mouse.PresetFuncList (button, media command or DPI key); Data holds its Id.
+    /// </summary>
+    PresetFunc,
+    /// <summary>
+    /// A stored macro; Data holds the Macro's Id.
+    /// </summary>
+    Macro,
+    /// <summary>
+    /// A stored text snippet typed on press; Data holds the MouseText's Id.
+    /// </summary>
+    Text,
+    /// <summary>
+    /// A file opened on press; Data holds its path.
+    /// </summary>
+    OpenFile,
+    /// <summary>
+    /// A link opened on press; Data holds the address.
+    /// </summary>
+    OpenLink
 }
