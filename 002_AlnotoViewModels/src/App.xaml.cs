@@ -23,9 +23,11 @@ using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
+using Alnoto.ViewModels.Mouses;
 using Alnoto.Views;
 using Alnoto.Views.Configs;
 using Alnoto.Views.Dialogs;
+using Alnoto.Views.Mouses;
 using AutoMapper;
 using LiteDB;
 using Prism;
@@ -71,6 +73,7 @@ public partial class App : PrismApplication
         containerRegistry.RegisterInstance<IDialogService>(dialogService);
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
+        containerRegistry.RegisterForNavigation<MouseSettingView, MouseSettingViewModel>();
     }
 
     protected override Window CreateShell()
