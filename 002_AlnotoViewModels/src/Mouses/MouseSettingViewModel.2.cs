@@ -177,7 +177,12 @@ public partial class MouseSettingViewModel
         foreach (var config in ConfigCollection)
         {
             config.IsSelected = config == newValue;
-            ConfigStorageService.Update(Mapper.Map<ConfigModel, Alnoto.Storage.Domain.Configs.Config>(config));
+            var storedConfig = ConfigStorageService.Get(config.Id);
+            if (storedConfig != null && storedConfig.IsSelected != config.IsSelected)
+            {
+                storedConfig.IsSelected = config.IsSelected;
+                ConfigStorageService.Update(storedConfig);
+            }
         }
         _ = RunDeviceWorkAsync(ApplyCurrentConfigAsync);
     }
@@ -318,7 +323,7 @@ public partial class MouseSettingViewModel
     /// </summary>
     public void Receive(MouseKeyMessage message)
     {
-        if (MouseDevice == null || CurrentConfig == null || string.IsNullOrEmpty(message.KeyCode)
+        if (MouseDevice == null || CurrentConfig == null || string.IsNullOrEmpty(message.KeyCode) || string.IsNullOrEmpty(message.DeviceId)
             || Alnoto.Infrastructure.Helpers.NumberHelper.ToDecimal(message.DeviceId) != MouseDevice.Id)
         {
             return;
