@@ -25,10 +25,12 @@ using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
+using Alnoto.ViewModels.Mouses;
 using Alnoto.ViewModels.Profiles;
 using Alnoto.Views;
 using Alnoto.Views.Configs;
 using Alnoto.Views.Dialogs;
+using Alnoto.Views.Mouses;
 using Alnoto.Views.Profiles;
 using AutoMapper;
 using LiteDB;
@@ -78,6 +80,7 @@ public partial class App : PrismApplication
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
         containerRegistry.RegisterForNavigation<ConfigSyncView, ConfigSyncViewModel>();
+        containerRegistry.RegisterForNavigation<MouseSettingView, MouseSettingViewModel>();
     }
 
     protected override Window CreateShell()
