@@ -1,7 +1,8 @@
 /*
  * Starts the program: registers the storage, cloud API and shared services and the device
  * managers that the view models take, the home screen for navigation and the modal dialog, loads
- * the language and shows the shell, which opens on the home screen.
+ * the language and shows the shell, which opens on the home screen. The gamepad settings screen
+ * and its gyro calibration dialog are registered too.
  */
 using System.Windows;
 using Alnoto.HttpApi;
@@ -23,9 +24,11 @@ using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
+using Alnoto.ViewModels.Gamepads;
 using Alnoto.Views;
 using Alnoto.Views.Configs;
 using Alnoto.Views.Dialogs;
+using Alnoto.Views.Gamepads;
 using AutoMapper;
 using LiteDB;
 using Prism;
@@ -68,9 +71,11 @@ public partial class App : PrismApplication
 
         var dialogService = new DialogService(type => Container.Resolve(type));
         dialogService.RegisterDialog<ModalView, ModalViewModel>();
+        dialogService.RegisterDialog<GamepadCalibrateSensorView, GamepadCalibrateSensorViewModel>();
         containerRegistry.RegisterInstance<IDialogService>(dialogService);
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
+        containerRegistry.RegisterForNavigation<GamepadSettingView, GamepadSettingViewModel>();
     }
 
     protected override Window CreateShell()

@@ -14,28 +14,14 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Prism.Navigation;
-using Alnoto.Core.Exceptions;
 using Alnoto.Infrastructure.Attributes.Gamepads;
 using Alnoto.Infrastructure.Manager;
-using Alnoto.Infrastructure.Messages;
 using Alnoto.Messages;
-using Alnoto.Shared.Events;
 using Alnoto.Shared.Messages;
 using Alnoto.Shared.Models.Devices;
 using Alnoto.Shared.Models.Gamepads;
 using Alnoto.Shared.Models.Macros;
 using Alnoto.Shared.Services;
-using Alnoto.Dialog;
-using Alnoto.Dialog.Mapper;
-using Alnoto.Dialog.Model.Gamepad;
-using Alnoto.Shared.Models.Gamepads.Icons;
-using Alnoto.Languages;
-using Alnoto.Shared.Dialogs.Model;
-using Alnoto.Shared.Dialogs;
-using Alnoto.Shared.Models.Lights;
-using Alnoto.Shared.Models.Rockers;
-using Alnoto.Shared.Models.SignalSources;
-using Alnoto.Shared.Models.Triggers;
 
 namespace Alnoto.ViewModels.Gamepads;
 
@@ -139,12 +125,12 @@ public partial class GamepadSettingViewModel
             GamepadKeyLeft = GamepadKeyType.RockerL;
             GamepadKeyL3 = GamepadKeyType.RockerKeyL;
             GamepadKeyR3 = GamepadKeyType.RockerKeyR;
-            // Minus falls back to M3 when the collection has no SELECT, and Plus falls back to M4
-            // when it has no START.
-            GamepadKeyMinus = BeforeKeyCollection.Contains(GamepadKeyType.SELECT) ? GamepadKeyType.SELECT : GamepadKeyType.M3;
+            // Minus falls back to Minus when the collection has no SELECT, and Plus falls back to
+            // Plus when it has no START.
+            GamepadKeyMinus = BeforeKeyCollection.Contains(GamepadKeyType.SELECT) ? GamepadKeyType.SELECT : GamepadKeyType.Minus;
             GamepadKeySelect = GamepadKeyType.SELECT;
             GamepadKeyStart = GamepadKeyType.START;
-            GamepadKeyPlus = BeforeKeyCollection.Contains(GamepadKeyType.START) ? GamepadKeyType.START : GamepadKeyType.M4;
+            GamepadKeyPlus = BeforeKeyCollection.Contains(GamepadKeyType.START) ? GamepadKeyType.START : GamepadKeyType.Plus;
 
             // Repeats the four-model test. The Has flags leave buttons the device lacks untouched.
             if (Device?.DeviceMode == "F1" ||
@@ -154,11 +140,11 @@ public partial class GamepadSettingViewModel
             {
                 if (HasM1) GamepadKeyM1 = GamepadKeyType.RockerKeyL;
                 if (HasM2) GamepadKeyM2 = GamepadKeyType.RockerKeyR;
-                if (HasM3) GamepadKeyM3 = GamepadKeyType.M3;
-                if (HasM4) GamepadKeyM4 = GamepadKeyType.M4;
+                if (HasM3) GamepadKeyM3 = GamepadKeyType.Minus;
+                if (HasM4) GamepadKeyM4 = GamepadKeyType.Plus;
 
-                if (HasML) GamepadKeyML = GamepadKeyType.M3;
-                if (HasMR) GamepadKeyMR = GamepadKeyType.M4;
+                if (HasML) GamepadKeyML = GamepadKeyType.Minus;
+                if (HasMR) GamepadKeyMR = GamepadKeyType.Plus;
             }
             else
             {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using Alnoto.Infrastructure.Attributes.Gamepads;
 using Alnoto.Infrastructure.Manager;
 using Alnoto.Messages;
@@ -373,11 +374,11 @@ namespace Alnoto.ViewModels.Gamepads
                         case GamepadKeyType.U4:
                             writeKeys[i] = (byte)(GamepadKeyUp == GamepadKeyType.U4 ? GamepadKeyType.Common : GamepadKeyUp);
                             break;
-                        case GamepadKeyType.R4:
-                            writeKeys[i] = (byte)(GamepadKeyRight == GamepadKeyType.R4 ? GamepadKeyType.Common : GamepadKeyRight);
+                        case GamepadKeyType.Right:
+                            writeKeys[i] = (byte)(GamepadKeyRight == GamepadKeyType.Right ? GamepadKeyType.Common : GamepadKeyRight);
                             break;
-                        case GamepadKeyType.L4:
-                            writeKeys[i] = (byte)(GamepadKeyLeft == GamepadKeyType.L4 ? GamepadKeyType.Common : GamepadKeyLeft);
+                        case GamepadKeyType.Left:
+                            writeKeys[i] = (byte)(GamepadKeyLeft == GamepadKeyType.Left ? GamepadKeyType.Common : GamepadKeyLeft);
                             break;
                         case GamepadKeyType.L3:
                             writeKeys[i] = (byte)(GamepadKeyL3 == GamepadKeyType.L3 ? GamepadKeyType.Common : GamepadKeyL3);
