@@ -221,6 +221,8 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         MouseWheelDown,
         MouseWheelLeft,
         MouseWheelRight,
-        FnCombo
+        FnCombo,
+        // Names the gamepad screens (002) use for keys above.
+        LB = L1, RB = R1, LT = L2, RT = R2, START = Start,
     }
 }
