@@ -308,8 +308,8 @@ public partial class GamepadSettingViewModel
         config.TriggerExchange = TriggerExchange;
         config.TurboLevel = TurboLevel;
         config.MotorTriggerMode = MotorTriggerMode;
-        config.SensorSensitivityP1 = Tuple.Create(SensorSensitivityP1.X, SensorSensitivityP1.Y);
-        config.SensorSensitivityP2 = Tuple.Create(SensorSensitivityP2.X, SensorSensitivityP2.Y);
+        config.SensorSensitivityP1 = SensorSensitivityP1.Cvt();
+        config.SensorSensitivityP2 = SensorSensitivityP2.Cvt();
         config.SensorSensitivityCurve = (int)SensorSensitivityCurve;
         GamepadConfigStorageService.Update(config);
     }
