@@ -24,9 +24,7 @@ using Alnoto.Storage.Contracts.Macros;
 using Alnoto.Storage.Domain.Macros;
 using AutoMapper;
 using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Messaging;
 using Prism.Dialogs;
-using Prism.Navigation;
 using Prism.Navigation.Regions;
 
 namespace Alnoto.ViewModels.Gamepads;
@@ -136,8 +134,8 @@ public partial class GamepadSettingViewModel
     }
 
     /// <summary>
-    /// The pad on this screen went: the manager is no longer used (the profile screen disposes
-    /// it) and the home screen is shown.
+    /// The pad on this screen went: the manager is no longer used here (the profile screen, which
+    /// opened it, disposes it).
     /// </summary>
     public void Receive(DeviceDisconnectMessage message)
     {
@@ -145,13 +143,11 @@ public partial class GamepadSettingViewModel
             return;
         _gamepadDeviceManager = null;
         IsActive = false;
-        var parameters = new NavigationParameters();
-        parameters.Add("DeviceCollection", Messenger.Send(new DeviceListRequestMessage()).Response);
-        RegionManager.RequestNavigate("MainRegion", "ConfigView", parameters);
     }
 
     /// <summary>
-    /// The shell shows the home screen; this screen stops using the manager.
+    /// The shell shows the home screen; this screen stops using the manager (the profile screen
+    /// disposes it).
     /// </summary>
     public void Receive(GotoHomeMessage message)
     {
