@@ -23,9 +23,11 @@ using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
+using Alnoto.ViewModels.Gamepads;
 using Alnoto.Views;
 using Alnoto.Views.Configs;
 using Alnoto.Views.Dialogs;
+using Alnoto.Views.Gamepads;
 using AutoMapper;
 using LiteDB;
 using Prism;
@@ -68,9 +70,11 @@ public partial class App : PrismApplication
 
         var dialogService = new DialogService(type => Container.Resolve(type));
         dialogService.RegisterDialog<ModalView, ModalViewModel>();
+        dialogService.RegisterDialog<ConfigRenameView, ConfigRenameViewModel>();
         containerRegistry.RegisterInstance<IDialogService>(dialogService);
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
+        containerRegistry.RegisterForNavigation<GamepadConfigView, GamepadConfigViewModel>();
     }
 
     protected override Window CreateShell()

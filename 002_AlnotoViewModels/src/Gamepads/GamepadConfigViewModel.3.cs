@@ -15,7 +15,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Input;
 using Alnoto.Messages;
-using Alnoto.Models;
 using Alnoto.Services;
 using Alnoto.Shared.Data;
 using Alnoto.Shared.Helpers.Device;
@@ -25,8 +24,6 @@ using Alnoto.Shared.Models.Devices;
 using Alnoto.Shared.Models.Gamepads;
 using Alnoto.Shared.Models.Macros;
 using Alnoto.Storage.Contracts.Core;
-using Alnoto.Storage.Contracts.Services.Configs;
-using Alnoto.Storage.Contracts.Services.Macros;
 using Alnoto.Storage.Domain.Configs;
 using Alnoto.Storage.Domain.Macros;
 using System;
@@ -40,23 +37,12 @@ using IRockerAware = Alnoto.Shared.Models.Gamepads.IRockerAware;
 using ITriggerAware = Alnoto.Shared.Models.Gamepads.ITriggerAware;
 using ITurboAware = Alnoto.Shared.Models.Gamepads.ITurboAware;
 using ISensorAware = Alnoto.Shared.Models.Gamepads.ISensorAware;
-using Alnoto.Infrastructure.Providers;
-using Alnoto.Services.Providers;
-using Alnoto.Shared.Models.Devices.Core;
-using Alnoto.Shared.Services.CustomData;
-using Alnoto.Shared.Models.Gamepads.CustomData;
-using MapSensorType = Alnoto.Shared.Models.Gamepads.CustomData.MapSensorType;
-using EdgeForcedModeType = Alnoto.Shared.Models.Gamepads.EdgeForcedModeType;
-using FocusLevelType = Alnoto.Shared.Models.Gamepads.FocusLevelType;
-using ChannelNumberType = Alnoto.Shared.Models.Gamepads.ChannelNumberType;
 using System.Windows.Threading;
 using Alnoto.ViewModels;
 using Prism.Navigation.Regions;
 using Alnoto.Views.Gamepads;
 using Alnoto.Extensions;
 using RestSharp;
-using Alnoto.HttpApi.RestClient;
-using Alnoto.Standard;
 
 namespace Alnoto.ViewModels.Gamepads
 {
@@ -978,10 +964,10 @@ namespace Alnoto.ViewModels.Gamepads
                 }
             }
 
-            // The rate is converted by GamepadHardwareLoader and then narrowed to a byte for the
-            // packet.
+            // The rate is converted by GamepadHardwareLoader into the speed the packet takes (up
+            // to 1000, so it is passed as the int WriteDeviceTurboAsync takes).
             var turboRateByte = GamepadHardwareLoader.ConvertTurboSpeed(TurboRate);
-            await _gamepadDeviceManager.WriteDeviceTurboAsync(turboManualList, turboAutoList, (byte)turboRateByte);
+            await _gamepadDeviceManager.WriteDeviceTurboAsync(turboManualList, turboAutoList, turboRateByte);
 
             // Only motor0 and motor1 carry settings; motor2 and motor3 are always sent as 0.
             // AutoShutdownMinutes travels in the same packet, so it is written together with the

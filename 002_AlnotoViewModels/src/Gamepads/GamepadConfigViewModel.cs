@@ -18,38 +18,24 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Alnoto.Extensions;
-using Alnoto.Infrastructure.Base;
-using Alnoto.Infrastructure.Constants;
 using Alnoto.Infrastructure.Helpers;
 using Alnoto.Infrastructure.Manager;
 using Alnoto.Messages;
 using Alnoto.Services;
 using Alnoto.Shared.Data;
 using Alnoto.Shared.Messages;
-using Alnoto.Shared.Models.Common;
-using Alnoto.Shared.Models.Common.Enums;
 using Alnoto.Shared.Models.Configs;
 using Alnoto.Shared.Models.Devices;
-using Alnoto.Shared.Models.Devices.Enums;
 using Alnoto.Shared.Models.Gamepads;
 using Alnoto.Shared.Models.Macros;
-using Alnoto.Shared.Models.Macros.Enums;
 using Alnoto.Shared.Services;
 using Alnoto.Storage.Contracts.Configs;
-using Alnoto.Storage.Contracts.Logs;
 using Alnoto.Storage.Contracts.Macros;
-using Alnoto.Storage.Entities;
-using Alnoto.ViewModels.Macros;
-using Alnoto.ViewModels.Main;
-using Alnoto.Views.Main;
 using Microsoft.Win32;
 using Prism.Dialogs;
 using Prism.Ioc;
 using Prism.Navigation.Regions;
-using Alnoto.Utils;
-using Serilog;
 using Alnoto.Views.Gamepads;
-using Alnoto.Views.Common;
 
 namespace Alnoto.ViewModels.Gamepads
 {
@@ -494,10 +480,6 @@ namespace Alnoto.ViewModels.Gamepads
         private bool _isInitializing = false;
         #endregion
 
-        /// <summary>
-        /// Nullable, so null means no window reference is currently held.
-        /// </summary>
-        private GamepadStreamerWindow? _streamerWindow;
         private bool _isChangingConfig;
         /// <summary>
         /// A plain field separate from CurrentConfig, so assigning it raises no property-change

@@ -87,6 +87,9 @@ namespace Alnoto.Infrastructure.Helpers
             B = 0x2000,
             X = 0x4000,
             Y = 0x8000,
+            // GamepadConfigViewModel's names for the bits above.
+            LB = LeftShoulder, RB = RightShoulder, BACK = Back, START = Start, LS = LeftThumb, RS = RightThumb,
+            DPAD_UP = DPadUp, DPAD_DOWN = DPadDown, DPAD_LEFT = DPadLeft, DPAD_RIGHT = DPadRight, GUIDE = Guide,
         }
 
         // 错误码常量

@@ -12,6 +12,8 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         /// <summary>
         /// 按键按下
         /// </summary>
-        KeyDown
+        KeyDown,
+        // GamepadConfigViewModel's names.
+        PRESS = KeyDown, RELEASE = KeyUp
     }
 }

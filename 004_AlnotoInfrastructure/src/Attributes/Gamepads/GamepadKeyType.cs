@@ -224,5 +224,11 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         FnCombo,
         // Names the gamepad screens (002) use for keys above.
         LB = L1, RB = R1, LT = L2, RT = R2, START = Start,
+        // GamepadConfigViewModel's names (Rocker* by the loader's turbo list; RockerL3/R3 and *ROKER are the sticks).
+        Disabled = Default, ArrowKeyUp = Up, ArrowKeyDown = Down, ArrowKeyLeft = Left, ArrowKeyRight = Right,
+        PaddleM1 = M1, PaddleM2 = M2, PaddleM3 = M3, PaddleM4 = M4, RockerDown = Super1, RockerUp = Super2,
+        RockerRight = Super3, RockerLeft = Super4, RockerL3 = L3D, RockerR3 = R3D, BACK = Select, LS = L3, RS = R3,
+        DPAD_UP = Up, DPAD_DOWN = Down, DPAD_LEFT = Left, DPAD_RIGHT = Right, GUIDE = Home,
+        LTrigger = L2, RTrigger = R2, LROKER = L3D, RROKER = R3D,
     }
 }

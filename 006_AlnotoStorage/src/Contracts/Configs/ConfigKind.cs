@@ -18,6 +18,9 @@ namespace Alnoto.Storage.Contracts.Configs
         /// <summary>
         /// 鼠标
         /// </summary>
-        Mouse = 2
+        Mouse = 2,
+
+        // GamepadConfigViewModel's name for the gamepad profiles.
+        Custom = Gamepad
     }
 }

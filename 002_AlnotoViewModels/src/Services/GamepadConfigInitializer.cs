@@ -1,0 +1,42 @@
+/*
+ * Fills a gamepad profile from the pad itself: InitializeFromHardwareAsync reads the pad's current
+ * settings into the view model through GamepadHardwareLoader's Load methods (the first profile of a
+ * pad), ResetToFactoryAsync first resets the pad to its factory settings (ResetHardwareAsync) and
+ * then does the same. Either way the view model's update callback stores the values as the
+ * profile's GamepadConfig, which is then marked as matching the pad.
+ */
+using Alnoto.Infrastructure.Manager;
+using Alnoto.Shared.Models.Gamepads;
+using Alnoto.Shared.Services;
+using Alnoto.Storage.Contracts.Configs;
+using Alnoto.Storage.Domain.Configs;
+
+namespace Alnoto.Services;
+
+public static class GamepadConfigInitializer
+{
+    public static async Task InitializeFromHardwareAsync(IGamepadFullAware vm, GamepadDeviceManager manager,
+        IGamepadHardwareLoader loader, IGamepadConfigStorageService storage, Func<GamepadConfig> updateGamepadConfig)
+    {
+        await loader.LoadKeyMapAsync(vm, manager);
+        await loader.LoadTurboAsync(vm, manager);
+        await loader.LoadMotorAsync(vm, manager);
+        await loader.LoadLightAsync(vm, manager);
+        await loader.LoadRockerAsync(vm, manager);
+        await loader.LoadTriggerAsync(vm, manager);
+        await loader.LoadSensorAsync(vm, manager);
+
+        // Read from the pad, so the stored record needs no write back to it.
+        var config = updateGamepadConfig();
+        config.NeedHardwareSync = false;
+        config.HardwareSyncTime = DateTime.Now;
+        storage.Update(config);
+    }
+
+    public static async Task ResetToFactoryAsync(IGamepadFullAware vm, GamepadDeviceManager manager,
+        IGamepadHardwareLoader loader, IGamepadConfigStorageService storage, Func<GamepadConfig> updateGamepadConfig)
+    {
+        await loader.ResetHardwareAsync(manager);
+        await InitializeFromHardwareAsync(vm, manager, loader, storage, updateGamepadConfig);
+    }
+}
