@@ -1,8 +1,8 @@
 /*
  * Starts the program: registers the storage, cloud API and shared services and the device
  * managers that the view models take, the home screen for navigation and the modal dialog, loads
- * the language and shows the shell, which opens on the home screen. The gamepad settings screen
- * and its gyro calibration dialog are registered too.
+ * the language and shows the shell, which opens on the home screen. The gamepad profile and
+ * settings screens and their dialogs (rename, gyro calibration) are registered too.
  */
 using System.Windows;
 using Alnoto.HttpApi;
@@ -71,10 +71,12 @@ public partial class App : PrismApplication
 
         var dialogService = new DialogService(type => Container.Resolve(type));
         dialogService.RegisterDialog<ModalView, ModalViewModel>();
+        dialogService.RegisterDialog<ConfigRenameView, ConfigRenameViewModel>();
         dialogService.RegisterDialog<GamepadCalibrateSensorView, GamepadCalibrateSensorViewModel>();
         containerRegistry.RegisterInstance<IDialogService>(dialogService);
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
+        containerRegistry.RegisterForNavigation<GamepadConfigView, GamepadConfigViewModel>();
         containerRegistry.RegisterForNavigation<GamepadSettingView, GamepadSettingViewModel>();
     }
 
