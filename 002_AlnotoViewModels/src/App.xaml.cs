@@ -1,8 +1,9 @@
 /*
  * Starts the program: registers the storage, cloud API and shared services and the device
- * managers that the view models take, the home and profile sync screens for navigation and the
- * modal and sign-in dialogs, loads the language, starts SyncService (so it hears the profile
- * screens' messages) and shows the shell, which opens on the home screen.
+ * managers that the view models take, the home, gamepad profile, gamepad settings, mouse settings
+ * and profile sync screens for navigation and the modal, sign-in, rename and gyro calibration
+ * dialogs, loads the language, starts SyncService (so it hears the profile screens' messages) and
+ * shows the shell, which opens on the home screen.
  */
 using System.Windows;
 using Alnoto.HttpApi;
@@ -25,11 +26,13 @@ using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
+using Alnoto.ViewModels.Gamepads;
 using Alnoto.ViewModels.Mouses;
 using Alnoto.ViewModels.Profiles;
 using Alnoto.Views;
 using Alnoto.Views.Configs;
 using Alnoto.Views.Dialogs;
+using Alnoto.Views.Gamepads;
 using Alnoto.Views.Mouses;
 using Alnoto.Views.Profiles;
 using AutoMapper;
@@ -76,9 +79,13 @@ public partial class App : PrismApplication
         var dialogService = new DialogService(type => Container.Resolve(type));
         dialogService.RegisterDialog<ModalView, ModalViewModel>();
         dialogService.RegisterDialog<LoginView, LoginViewModel>();
+        dialogService.RegisterDialog<ConfigRenameView, ConfigRenameViewModel>();
+        dialogService.RegisterDialog<GamepadCalibrateSensorView, GamepadCalibrateSensorViewModel>();
         containerRegistry.RegisterInstance<IDialogService>(dialogService);
 
         containerRegistry.RegisterForNavigation<ConfigView, ConfigViewModel>();
+        containerRegistry.RegisterForNavigation<GamepadConfigView, GamepadConfigViewModel>();
+        containerRegistry.RegisterForNavigation<GamepadSettingView, GamepadSettingViewModel>();
         containerRegistry.RegisterForNavigation<ConfigSyncView, ConfigSyncViewModel>();
         containerRegistry.RegisterForNavigation<MouseSettingView, MouseSettingViewModel>();
     }

@@ -221,6 +221,19 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         MouseWheelDown,
         MouseWheelLeft,
         MouseWheelRight,
-        FnCombo
+        FnCombo,
+        // Names of GamepadSettingViewModel (002): keys the members above lack (M7/M8 take the codes after M6, the rest free codes), then aliases.
+        M13, M14, M15, M16, G1, G2, G3, G4, L2T, R2T, HidC1, HidC2, Mouse, HidCount, M7 = 109, M8 = 110,
+        Null = Default, Common = Default, SELECT = Select, RockerKeyL = L3, RockerKeyR = R3,
+        RockerD = Down, RockerU = Up, RockerR = Right, RockerL = Left, D4 = Down, U4 = Up, JoyUp = Up, JoyDown = Down, JoyLeft = Left, JoyRight = Right,
+        JoyLKey = ML, JoyRKey = MR, FB = ML, SP = MR, OMinus = Minus2, OPlus = Plus2,
+        // Names the gamepad screens (002) use for keys above.
+        LB = L1, RB = R1, LT = L2, RT = R2, START = Start,
+        // GamepadConfigViewModel's names (Rocker* by the loader's turbo list; RockerL3/R3 and *ROKER are the sticks).
+        Disabled = Default, ArrowKeyUp = Up, ArrowKeyDown = Down, ArrowKeyLeft = Left, ArrowKeyRight = Right,
+        PaddleM1 = M1, PaddleM2 = M2, PaddleM3 = M3, PaddleM4 = M4, RockerDown = Super1, RockerUp = Super2,
+        RockerRight = Super3, RockerLeft = Super4, RockerL3 = L3D, RockerR3 = R3D, BACK = Select, LS = L3, RS = R3,
+        DPAD_UP = Up, DPAD_DOWN = Down, DPAD_LEFT = Left, DPAD_RIGHT = Right, GUIDE = Home,
+        LTrigger = L2, RTrigger = R2, LROKER = L3D, RROKER = R3D,
     }
 }
