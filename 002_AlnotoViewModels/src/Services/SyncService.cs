@@ -349,6 +349,7 @@ public class SyncService : IRecipient<UploadConfigMessage>, IRecipient<RemoveCon
         // CloudVersion takes the server's modification time for the metadata. If the metadata
         // response had null Data, it becomes null.
         config.CloudVersion = userConfigResult.Data?.LastModificationTime;
+        config.LastModificationTime = userConfigResult.Data?.LastModificationTime ?? config.LastModificationTime;
         // Clearing the flag and saving the record marks this profile as matching the cloud
         // copy.
         config.NeedCloudSync = false;
