@@ -199,8 +199,12 @@ public partial class MouseSettingViewModel
         _ = RunDeviceWorkAsync(async () =>
         {
             await OpenMouseAsync();
-            await LoadConfigsAsync();
+            var configCreated = await LoadConfigsAsync();
             await ApplyCurrentConfigAsync();
+            if (configCreated)
+            {
+                Messenger.Send(new UploadConfigMessage());
+            }
         });
     }
 
@@ -263,9 +267,10 @@ public partial class MouseSettingViewModel
     }
 
     /// <summary>
-    /// Runs device work started from a binding or a navigation, where nobody awaits it.
+    /// Runs device work started from a binding or a navigation, where nobody awaits it, and
+    /// lowers the dirty-check flag an apply that failed midway left raised.
     /// </summary>
-    private static async Task RunDeviceWorkAsync(Func<Task> work)
+    private async Task RunDeviceWorkAsync(Func<Task> work)
     {
         try
         {
@@ -273,6 +278,10 @@ public partial class MouseSettingViewModel
         }
         catch (Exception)
         {
+        }
+        finally
+        {
+            _suppressDirtyCheck = false;
         }
     }
 
@@ -320,56 +329,63 @@ public partial class MouseSettingViewModel
     /// <summary>
     /// A key bound to a file, link or text reports its code (0x06 command): high nibble 1 file,
     /// 2 link, 3 text; low nibble the button, 1 left, 2 right, 3 middle, 4 forward, 5 backward.
+    /// Runs on the driver's callback thread, so a failure is dropped here, as RunDeviceWorkAsync does.
     /// </summary>
     public void Receive(MouseKeyMessage message)
     {
-        if (MouseDevice == null || CurrentConfig == null || string.IsNullOrEmpty(message.KeyCode) || string.IsNullOrEmpty(message.DeviceId)
-            || Alnoto.Infrastructure.Helpers.NumberHelper.ToDecimal(message.DeviceId) != MouseDevice.Id)
+        try
         {
-            return;
-        }
-        var mouseConfig = FindMouseConfig();
-        if (mouseConfig == null)
-        {
-            return;
-        }
-        int code = Convert.ToInt32(message.KeyCode, 16);
-        var (action, data) = (code & 0x0F) switch
-        {
-            1 => (mouseConfig.LeftAction, mouseConfig.LeftData),
-            2 => (mouseConfig.RightAction, mouseConfig.RightData),
-            3 => (mouseConfig.MiddleAction, mouseConfig.MiddleData),
-            4 => (mouseConfig.ForwardAction, mouseConfig.ForwardData),
-            5 => (mouseConfig.BackwardAction, mouseConfig.BackwardData),
-            _ => (0, null)
-        };
-        if (string.IsNullOrEmpty(data))
-        {
-            return;
-        }
-        Application.Current.Dispatcher.Invoke(() =>
-        {
-            switch ((MouseActionType)action)
+            if (MouseDevice == null || CurrentConfig == null || string.IsNullOrEmpty(message.KeyCode) || string.IsNullOrEmpty(message.DeviceId)
+                || Alnoto.Infrastructure.Helpers.NumberHelper.ToDecimal(message.DeviceId) != MouseDevice.Id)
             {
-                case MouseActionType.OpenFile:
-                    OpenFile = data;
-                    Process.Start(new ProcessStartInfo(OpenFile) { UseShellExecute = true });
-                    break;
-                case MouseActionType.OpenLink:
-                    OpenLink = data;
-                    Process.Start(new ProcessStartInfo(OpenLink) { UseShellExecute = true });
-                    break;
-                case MouseActionType.Text:
-                    var mouseText = MouseTextStorageService.Get(Guid.Parse(data));
-                    if (mouseText == null)
-                    {
-                        return;
-                    }
-                    SelectedMouseText = Mapper.Map<MouseTextModel>(mouseText);
-                    TypeText(SelectedMouseText.Content);
-                    break;
+                return;
             }
-        });
+            var mouseConfig = FindMouseConfig();
+            if (mouseConfig == null)
+            {
+                return;
+            }
+            int code = Convert.ToInt32(message.KeyCode, 16);
+            var (action, data) = (code & 0x0F) switch
+            {
+                1 => (mouseConfig.LeftAction, mouseConfig.LeftData),
+                2 => (mouseConfig.RightAction, mouseConfig.RightData),
+                3 => (mouseConfig.MiddleAction, mouseConfig.MiddleData),
+                4 => (mouseConfig.ForwardAction, mouseConfig.ForwardData),
+                5 => (mouseConfig.BackwardAction, mouseConfig.BackwardData),
+                _ => (0, null)
+            };
+            if (string.IsNullOrEmpty(data))
+            {
+                return;
+            }
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                switch ((MouseActionType)action)
+                {
+                    case MouseActionType.OpenFile:
+                        OpenFile = data;
+                        Process.Start(new ProcessStartInfo(OpenFile) { UseShellExecute = true });
+                        break;
+                    case MouseActionType.OpenLink:
+                        OpenLink = data;
+                        Process.Start(new ProcessStartInfo(OpenLink) { UseShellExecute = true });
+                        break;
+                    case MouseActionType.Text:
+                        var mouseText = Guid.TryParse(data, out var id) ? MouseTextStorageService.Get(id) : null;
+                        if (mouseText == null)
+                        {
+                            return;
+                        }
+                        SelectedMouseText = Mapper.Map<MouseTextModel>(mouseText);
+                        TypeText(SelectedMouseText.Content);
+                        break;
+                }
+            });
+        }
+        catch (Exception)
+        {
+        }
     }
 
     public void Receive(DeviceDisconnectMessage message)

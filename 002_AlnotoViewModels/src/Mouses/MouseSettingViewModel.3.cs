@@ -215,10 +215,10 @@ public partial class MouseSettingViewModel
 
     /// <summary>
     /// Fills the profile list with this mouse model's profiles, oldest first, and picks the
-    /// selected one (else the first). With none stored, a default profile is made, selected and
-    /// sent for upload, as the gamepad screen does.
+    /// selected one (else the first). With none stored, a default profile is made and selected,
+    /// and true is returned so the caller sends it for upload once it is applied.
     /// </summary>
-    private async Task LoadConfigsAsync()
+    private async Task<bool> LoadConfigsAsync()
     {
         _isLoadingConfigs = true;
         try
@@ -242,7 +242,7 @@ public partial class MouseSettingViewModel
                 ConfigStorageService.Create(config);
                 ConfigCollection.Add(Mapper.Map<Alnoto.Storage.Domain.Configs.Config, ConfigModel>(config));
                 CurrentConfig = ConfigCollection.FirstOrDefault();
-                Messenger.Send(new UploadConfigMessage());
+                return true;
             }
             else
             {
@@ -263,6 +263,7 @@ public partial class MouseSettingViewModel
         {
             _isLoadingConfigs = false;
         }
+        return false;
     }
 
     /// <summary>
@@ -381,7 +382,7 @@ public partial class MouseSettingViewModel
     }
 
     /// <summary>
-    /// Reads the hand setting from the mouse (Iton DLL only, as the apply step sends it only there).
+    /// Reads the hand setting from the mouse (Iton DLL only; the apply step sends it on every backend but XVI).
     /// </summary>
     private async Task LoadSwitchHandAsync()
     {
@@ -398,7 +399,8 @@ public partial class MouseSettingViewModel
 
     /// <summary>
     /// Stores the screen's performance values (DPI stages as comma-joined strings, the option
-    /// indices and switches) in the profile's MouseConfig on this mouse.
+    /// indices and switches) in the profile's MouseConfig on this mouse, and stamps the profile's
+    /// change time.
     /// </summary>
     private void UpdateMouseConfig()
     {
@@ -427,6 +429,9 @@ public partial class MouseSettingViewModel
         mouseConfig.AngleConfigValue = CurrentAngleConfigValue;
         mouseConfig.BatteryLedIndex = CurrentBatteryLed;
         MouseConfigStorageService.Update(mouseConfig);
+        var config = ConfigStorageService.Get(CurrentConfig.Id);
+        config.LastModificationTime = DateTime.Now;
+        ConfigStorageService.Update(config);
     }
 
     /// <summary>
