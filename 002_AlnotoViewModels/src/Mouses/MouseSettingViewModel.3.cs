@@ -16,7 +16,6 @@ using Alnoto.Shared.Models.Macros;
 using Alnoto.Shared.Models.Mouses;
 using Alnoto.Storage.Contracts.Configs;
 using Alnoto.Storage.Domain.Configs;
-using CommunityToolkit.Mvvm.Messaging;
 
 namespace Alnoto.ViewModels.Mouses;
 
