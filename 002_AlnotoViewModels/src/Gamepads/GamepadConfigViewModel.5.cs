@@ -4,9 +4,9 @@
  * writes, and the key tester; navigation in and out of the screen and the message handlers; the
  * create-profile and settings-page commands; applying a profile chosen in the list; the macro and
  * storage members over GamepadConfigHelper; and XInput polling for the key tester.
- * The GamepadDeviceManager over the pad is made in OnNavigatedTo and disposed when the pad goes, on
- * the home action, or on leaving for any page but the settings page, which borrows it (it gets it
- * as GamepadManager and must not dispose it; it comes back by navigating to GamepadConfigView).
+ * A new GamepadDeviceManager over the pad is made in each OnNavigatedTo and disposed when the pad
+ * goes, on the home action, or on leaving for any page but the settings page, which borrows it (it
+ * gets it as GamepadManager and disposes it when left); disposing it twice is harmless.
  */
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -40,7 +40,7 @@ namespace Alnoto.ViewModels.Gamepads;
 public partial class GamepadConfigViewModel
 {
     /// <summary>
-    /// Stops the XInput polling of the key tester; a new one is made each time polling starts.
+    /// Stops the XInput polling of the key tester; a new one is made each time the screen opens.
     /// </summary>
     private CancellationTokenSource? _xInputMonitoring;
 
@@ -127,24 +127,22 @@ public partial class GamepadConfigViewModel
     public bool IsNavigationTarget(NavigationContext navigationContext) => true;
 
     /// <summary>
-    /// Takes the pad, opens its manager (kept when the same pad comes back from the settings page),
-    /// turns the message handlers on, loads the profiles (the first time making one from the pad)
-    /// and starts the key tester.
+    /// Stops the previous device work, takes the pad, opens a new manager, turns the message
+    /// handlers on, loads the profiles (the first time making one from the pad) and starts the key
+    /// tester unless the screen was left meanwhile.
     /// </summary>
     public async void OnNavigatedTo(NavigationContext navigationContext)
     {
-        var device = navigationContext.Parameters.GetValue<DeviceModel>("DeviceModel");
-        if (!ReferenceEquals(device, Device))
-        {
-            StopDeviceWork();
-        }
-        Device = device;
+        StopDeviceWork();
+        Device = navigationContext.Parameters.GetValue<DeviceModel>("DeviceModel");
         IsActive = true;
+        var monitoring = new CancellationTokenSource();
+        _xInputMonitoring = monitoring;
 
         _isInitializing = true;
         try
         {
-            _gamepadDeviceManager ??= new GamepadDeviceManager(Device.HidDevice);
+            _gamepadDeviceManager = new GamepadDeviceManager(Device.HidDevice);
             await LoadConfigs();
         }
         catch (Exception) { }
@@ -152,7 +150,10 @@ public partial class GamepadConfigViewModel
         {
             _isInitializing = false;
         }
-        MotorExperience();
+        if (!monitoring.IsCancellationRequested)
+        {
+            MotorExperience();
+        }
     }
 
     /// <summary>
@@ -182,14 +183,13 @@ public partial class GamepadConfigViewModel
     }
 
     /// <summary>
-    /// The shell took the loading overlay down: the operation under it is given up, so the screen
-    /// takes profile choices and commands again.
+    /// The shell took the loading overlay down: the screen takes profile choices and commands
+    /// again, while the operation under it runs on.
     /// </summary>
     public void Receive(LoadingTimeoutMessage message)
     {
         _isChangingConfig = false;
         _isNavigating = false;
-        _isInitializing = false;
     }
 
     /// <summary>
@@ -338,7 +338,7 @@ public partial class GamepadConfigViewModel
     /// The view model's values into the stored GamepadConfig of the current profile and this pad.
     /// </summary>
     private GamepadConfig UpdateGamepadConfig() =>
-        GamepadConfigHelper.UpdateGamepadConfig(this, CurrentConfig.Id, GamepadConfigStorageService);
+        GamepadConfigHelper.UpdateGamepadConfig(this, CurrentConfig.Id, GamepadConfigStorageService, ConfigStorageService);
 
     /// <summary>
     /// This screen shows no M keys: ApplyCurrentConfigAsync looks HasM3, HasM4, HasML and HasMR up
@@ -350,13 +350,11 @@ public partial class GamepadConfigViewModel
 
     /// <summary>
     /// Polls the first connected XInput pad about every 16 ms and feeds the changes to the key
-    /// tester, until the screen stops it.
+    /// tester, until the screen cancels the _xInputMonitoring that OnNavigatedTo made.
     /// </summary>
     private async Task StartXInputMonitoring()
     {
-        _xInputMonitoring?.Cancel();
-        var monitoring = new CancellationTokenSource();
-        _xInputMonitoring = monitoring;
+        var monitoring = _xInputMonitoring;
         while (!monitoring.IsCancellationRequested)
         {
             for (uint index = 0; index < GamepadControlHelper.MaxControllers; index++)

@@ -2,8 +2,9 @@
  * Holds the bindable state of the gamepad configuration screen: one source-generated observable
  * property per button mapping, macro slot, stick, trigger, turbo, vibration, lighting and motion
  * setting, plus read-only properties computed from the selected device. Setting Device raises
- * change notifications for the calibration button text and the sensor-calibration flag. Setting
- * CurrentConfig makes the navigate-to-settings command re-check whether it can run.
+ * change notifications for the calibration button text, the sensor-calibration flag and the two
+ * key-test image flags. Setting CurrentConfig makes the navigate-to-settings command re-check
+ * whether it can run.
  * HasKeyTestImages reads the supported-device table on every read, and ShowDeviceImage is its
  * negation. Injected services sit in readonly fields, and plain private fields keep the last read
  * controller input and the config-switching flags.
@@ -84,13 +85,15 @@ namespace Alnoto.ViewModels.Gamepads
 
         /// <summary>
         /// The generator turns this into a Device property whose setter also raises PropertyChanged
-        /// for the two computed properties named here. Those properties have no backing fields, so
+        /// for the four computed properties named here. Those properties have no backing fields, so
         /// without these entries their bindings would keep showing the previous device's values.
         /// </summary>
         [ObservableProperty]
         [NotifyPropertyChangedFor(
             nameof(CalibrateRockerButtonText),
-            nameof(ShowSensorCalibrate))]
+            nameof(ShowSensorCalibrate),
+            nameof(HasKeyTestImages),
+            nameof(ShowDeviceImage))]
         private DeviceModel? _device;
 
         /// <summary>

@@ -125,8 +125,7 @@ public partial class GamepadSettingViewModel
             GamepadKeyLeft = GamepadKeyType.RockerL;
             GamepadKeyL3 = GamepadKeyType.RockerKeyL;
             GamepadKeyR3 = GamepadKeyType.RockerKeyR;
-            // Minus falls back to Minus when the collection has no SELECT, and Plus falls back to
-            // Plus when it has no START.
+            // Minus keeps its own key when the collection has no SELECT; Plus likewise with START.
             GamepadKeyMinus = BeforeKeyCollection.Contains(GamepadKeyType.SELECT) ? GamepadKeyType.SELECT : GamepadKeyType.Minus;
             GamepadKeySelect = GamepadKeyType.SELECT;
             GamepadKeyStart = GamepadKeyType.START;

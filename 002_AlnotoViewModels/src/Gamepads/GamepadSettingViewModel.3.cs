@@ -90,18 +90,16 @@ namespace Alnoto.ViewModels.Gamepads
                         // These keys have no turbo property on this screen, so their slots stay
                         // false.
                         case GamepadKeyType.Null:   // 空值，跳过
-                        case GamepadKeyType.L2:    // 左踏板（旧版兼容）
-                        case GamepadKeyType.R2:    // 右踏板（旧版兼容）
                         case GamepadKeyType.G1:    // G按键1
                         case GamepadKeyType.G2:    // G按键2
                         case GamepadKeyType.G3:    // G按键3
                         case GamepadKeyType.G4:    // G按键4
                         case GamepadKeyType.Fn:
                             break;
-                        case GamepadKeyType.L2T:
+                        case GamepadKeyType.L2:
                             manualTurbo[i] = TurboLT == GamepadTurboType.Manual;
                             break;
-                        case GamepadKeyType.R2T:
+                        case GamepadKeyType.R2:
                             manualTurbo[i] = TurboRT == GamepadTurboType.Manual;
                             break;
                         case GamepadKeyType.L1:
@@ -166,18 +164,16 @@ namespace Alnoto.ViewModels.Gamepads
                     switch (key)
                     {
                         case GamepadKeyType.Null:   // 空值，跳过
-                        case GamepadKeyType.L2:    // 左踏板（旧版兼容）
-                        case GamepadKeyType.R2:    // 右踏板（旧版兼容）
                         case GamepadKeyType.G1:    // G按键1
                         case GamepadKeyType.G2:    // G按键2
                         case GamepadKeyType.G3:    // G按键3
                         case GamepadKeyType.G4:    // G按键4
                         case GamepadKeyType.Fn:
                             break;
-                        case GamepadKeyType.L2T:
+                        case GamepadKeyType.L2:
                             autoTurbo[i] = TurboLT == GamepadTurboType.Auto;
                             break;
-                        case GamepadKeyType.R2T:
+                        case GamepadKeyType.R2:
                             autoTurbo[i] = TurboRT == GamepadTurboType.Auto;
                             break;
                         case GamepadKeyType.L1:

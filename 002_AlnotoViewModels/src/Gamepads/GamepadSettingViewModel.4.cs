@@ -123,13 +123,22 @@ public partial class GamepadSettingViewModel
 
         GamepadHardwareLoader.LoadMacro(this);
         LoadConfigFromDatabase(true);
-        await LoadKeyMapAsync();
+        try
+        {
+            await LoadKeyMapAsync();
+        }
+        catch (Exception) { }
     }
 
     public bool IsNavigationTarget(NavigationContext navigationContext) => true;
 
+    /// <summary>
+    /// Leaving disposes the borrowed manager; the profile screen opens a new one when shown again.
+    /// </summary>
     public void OnNavigatedFrom(NavigationContext navigationContext)
     {
+        _gamepadDeviceManager?.Dispose();
+        _gamepadDeviceManager = null;
         IsActive = false;
     }
 
@@ -172,45 +181,13 @@ public partial class GamepadSettingViewModel
     }
 
     /// <summary>
-    /// Reads the device's key slots (GamepadHardwareLoader) and then what each slot now sends, into
-    /// the GamepadKey properties; a slot sending 0 sends its own key.
+    /// Reads the device's key slots (GamepadHardwareLoader) and then what each slot now sends
+    /// (GamepadConfigHelper.LoadSentKeysAsync).
     /// </summary>
     private async Task LoadKeyMapAsync()
     {
         await GamepadHardwareLoader.LoadKeyMapAsync(this, _gamepadDeviceManager);
-        var sentKeys = await _gamepadDeviceManager.GetDeviceAfterKeyChangeListAsync();
-        if (sentKeys == null)
-            return;
-        for (int i = 0; i < Math.Min(sentKeys.Length, BeforeKeyCollection.Count); i++)
-        {
-            var slot = BeforeKeyCollection[i];
-            var key = sentKeys[i] == 0 ? slot : (GamepadKeyType)sentKeys[i];
-            switch (slot)
-            {
-                case GamepadKeyType.A: GamepadKeyA = key; break;
-                case GamepadKeyType.B: GamepadKeyB = key; break;
-                case GamepadKeyType.X: GamepadKeyX = key; break;
-                case GamepadKeyType.Y: GamepadKeyY = key; break;
-                case GamepadKeyType.LB: GamepadKeyLB = key; break;
-                case GamepadKeyType.RB: GamepadKeyRB = key; break;
-                case GamepadKeyType.LT: GamepadKeyLT = key; break;
-                case GamepadKeyType.RT: GamepadKeyRT = key; break;
-                case GamepadKeyType.Up: GamepadKeyUp = key; break;
-                case GamepadKeyType.Down: GamepadKeyDown = key; break;
-                case GamepadKeyType.Left: GamepadKeyLeft = key; break;
-                case GamepadKeyType.Right: GamepadKeyRight = key; break;
-                case GamepadKeyType.L3: GamepadKeyL3 = key; break;
-                case GamepadKeyType.R3: GamepadKeyR3 = key; break;
-                case GamepadKeyType.Minus or GamepadKeyType.OMinus: GamepadKeyMinus = key; break;
-                case GamepadKeyType.Plus or GamepadKeyType.OPlus: GamepadKeyPlus = key; break;
-                case GamepadKeyType.M1: GamepadKeyM1 = key; break;
-                case GamepadKeyType.M2: GamepadKeyM2 = key; break;
-                case GamepadKeyType.M3: GamepadKeyM3 = key; break;
-                case GamepadKeyType.M4: GamepadKeyM4 = key; break;
-                case GamepadKeyType.FB: GamepadKeyML = key; break;
-                case GamepadKeyType.SP: GamepadKeyMR = key; break;
-            }
-        }
+        await GamepadConfigHelper.LoadSentKeysAsync(this, _gamepadDeviceManager);
     }
 
     /// <summary>
@@ -265,7 +242,7 @@ public partial class GamepadSettingViewModel
     {
         if (CurrentConfig == null)
             return;
-        var config = GamepadConfigHelper.UpdateGamepadConfig(this, CurrentConfig.Id, GamepadConfigStorageService);
+        var config = GamepadConfigHelper.UpdateGamepadConfig(this, CurrentConfig.Id, GamepadConfigStorageService, ConfigStorageService);
         config.GamepadKeySelect = (byte)GamepadKeySelect;
         config.GamepadKeyStart = (byte)GamepadKeyStart;
         config.FuncA = (int)FuncA;

@@ -1,10 +1,12 @@
 /*
  * Device and storage work both gamepad screens share: writing or clearing a macro slot of the pad
- * through GamepadDeviceManager, and copying a view model's settings into the stored GamepadConfig
- * of its profile and pad.
+ * through GamepadDeviceManager, reading the pad's current button map into a view model, and
+ * copying a view model's settings into the stored GamepadConfig of its profile and pad (stamping
+ * the profile's change time).
  */
 using System.Runtime.InteropServices;
 using Alnoto.Extensions;
+using Alnoto.Infrastructure.Attributes.Gamepads;
 using Alnoto.Infrastructure.Manager;
 using Alnoto.Infrastructure.Standard;
 using Alnoto.Shared.Models.Gamepads;
@@ -53,12 +55,55 @@ public static class GamepadConfigHelper
     }
 
     /// <summary>
+    /// Reads what each of the pad's key slots (BeforeKeyCollection, as GamepadHardwareLoader's
+    /// LoadKeyMapAsync leaves it) now sends into the GamepadKey properties; a slot sending 0 sends
+    /// its own key.
+    /// </summary>
+    public static async Task LoadSentKeysAsync(IKeyMapAware vm, GamepadDeviceManager manager)
+    {
+        var sentKeys = await manager.GetDeviceAfterKeyChangeListAsync();
+        if (sentKeys == null)
+            return;
+        for (int i = 0; i < Math.Min(sentKeys.Length, vm.BeforeKeyCollection.Count); i++)
+        {
+            var slot = vm.BeforeKeyCollection[i];
+            var key = sentKeys[i] == 0 ? slot : (GamepadKeyType)sentKeys[i];
+            switch (slot)
+            {
+                case GamepadKeyType.A: vm.GamepadKeyA = key; break;
+                case GamepadKeyType.B: vm.GamepadKeyB = key; break;
+                case GamepadKeyType.X: vm.GamepadKeyX = key; break;
+                case GamepadKeyType.Y: vm.GamepadKeyY = key; break;
+                case GamepadKeyType.LB: vm.GamepadKeyLB = key; break;
+                case GamepadKeyType.RB: vm.GamepadKeyRB = key; break;
+                case GamepadKeyType.LT: vm.GamepadKeyLT = key; break;
+                case GamepadKeyType.RT: vm.GamepadKeyRT = key; break;
+                case GamepadKeyType.Up: vm.GamepadKeyUp = key; break;
+                case GamepadKeyType.Down: vm.GamepadKeyDown = key; break;
+                case GamepadKeyType.Left: vm.GamepadKeyLeft = key; break;
+                case GamepadKeyType.Right: vm.GamepadKeyRight = key; break;
+                case GamepadKeyType.L3: vm.GamepadKeyL3 = key; break;
+                case GamepadKeyType.R3: vm.GamepadKeyR3 = key; break;
+                case GamepadKeyType.Minus or GamepadKeyType.OMinus: vm.GamepadKeyMinus = key; break;
+                case GamepadKeyType.Plus or GamepadKeyType.OPlus: vm.GamepadKeyPlus = key; break;
+                case GamepadKeyType.M1: vm.GamepadKeyM1 = key; break;
+                case GamepadKeyType.M2: vm.GamepadKeyM2 = key; break;
+                case GamepadKeyType.M3: vm.GamepadKeyM3 = key; break;
+                case GamepadKeyType.M4: vm.GamepadKeyM4 = key; break;
+                case GamepadKeyType.FB: vm.GamepadKeyML = key; break;
+                case GamepadKeyType.SP: vm.GamepadKeyMR = key; break;
+            }
+        }
+    }
+
+    /// <summary>
     /// Finds the stored GamepadConfig of this profile and pad (ConfigId and DeviceId ==
     /// Device.DeviceMode; else the profile's record with no DeviceId, which is taken over for this
     /// pad) or creates it, copies into it every value the view model's Aware interfaces carry,
-    /// saves it and returns it.
+    /// saves it, stamps the profile's LastModificationTime and returns it.
     /// </summary>
-    public static GamepadConfig UpdateGamepadConfig(IGamepadFullAware vm, Guid configId, IGamepadConfigStorageService storage)
+    public static GamepadConfig UpdateGamepadConfig(IGamepadFullAware vm, Guid configId, IGamepadConfigStorageService storage,
+        IConfigStorageService configStorage)
     {
         var deviceId = ((IKeyMapAware)vm).Device.DeviceMode;
         var config = storage.Find(item => item.ConfigId == configId && item.DeviceId == deviceId)
@@ -170,6 +215,10 @@ public static class GamepadConfigHelper
             storage.Create(config);
         else
             storage.Update(config);
+
+        var profile = configStorage.Get(configId);
+        profile.LastModificationTime = DateTime.Now;
+        configStorage.Update(profile);
         return config;
     }
 

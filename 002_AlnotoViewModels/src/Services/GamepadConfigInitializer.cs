@@ -1,9 +1,10 @@
 /*
  * Fills a gamepad profile from the pad itself: InitializeFromHardwareAsync reads the pad's current
- * settings into the view model through GamepadHardwareLoader's Load methods (the first profile of a
- * pad), ResetToFactoryAsync first resets the pad to its factory settings (ResetHardwareAsync) and
- * then does the same. Either way the view model's update callback stores the values as the
- * profile's GamepadConfig, which is then marked as matching the pad.
+ * settings into the view model through GamepadHardwareLoader's Load methods and the button map
+ * through GamepadConfigHelper.LoadSentKeysAsync (the first profile of a pad), ResetToFactoryAsync
+ * first resets the pad to its factory settings (ResetHardwareAsync) and then does the same. Either
+ * way the view model's update callback stores the values as the profile's GamepadConfig, which is
+ * then marked as matching the pad.
  */
 using Alnoto.Infrastructure.Manager;
 using Alnoto.Shared.Models.Gamepads;
@@ -19,6 +20,7 @@ public static class GamepadConfigInitializer
         IGamepadHardwareLoader loader, IGamepadConfigStorageService storage, Func<GamepadConfig> updateGamepadConfig)
     {
         await loader.LoadKeyMapAsync(vm, manager);
+        await GamepadConfigHelper.LoadSentKeysAsync(vm, manager);
         await loader.LoadTurboAsync(vm, manager);
         await loader.LoadMotorAsync(vm, manager);
         await loader.LoadLightAsync(vm, manager);

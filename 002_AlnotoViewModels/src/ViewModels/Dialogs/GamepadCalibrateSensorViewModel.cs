@@ -24,11 +24,18 @@ public partial class GamepadCalibrateSensorViewModel : ObservableObject, IDialog
     [RelayCommand]
     private async Task DoneAsync()
     {
-        if (_gamepadManager != null)
+        try
         {
-            await _gamepadManager.GetSensorCalibrationKeyAsync();
+            if (_gamepadManager != null)
+            {
+                await _gamepadManager.GetSensorCalibrationKeyAsync();
+            }
         }
-        RequestClose.Invoke(ButtonResult.OK);
+        catch (Exception) { }
+        finally
+        {
+            RequestClose.Invoke(ButtonResult.OK);
+        }
     }
 
     public bool CanCloseDialog() => true;

@@ -223,7 +223,7 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         MouseWheelRight,
         FnCombo,
         // Names of GamepadSettingViewModel (002): keys the members above lack (M7/M8 take the codes after M6, the rest free codes), then aliases.
-        M13, M14, M15, M16, G1, G2, G3, G4, L2T, R2T, HidC1, HidC2, Mouse, HidCount, M7 = 109, M8 = 110,
+        M13, M14, M15, M16, G1, G2, G3, G4, HidC1 = 143, HidC2, Mouse, HidCount, M7 = 109, M8 = 110,
         Null = Default, Common = Default, SELECT = Select, RockerKeyL = L3, RockerKeyR = R3,
         RockerD = Down, RockerU = Up, RockerR = Right, RockerL = Left, D4 = Down, U4 = Up, JoyUp = Up, JoyDown = Down, JoyLeft = Left, JoyRight = Right,
         JoyLKey = ML, JoyRKey = MR, FB = ML, SP = MR, OMinus = Minus2, OPlus = Plus2,
