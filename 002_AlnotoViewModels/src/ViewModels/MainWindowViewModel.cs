@@ -3,7 +3,9 @@
  * gamepads and mice, answers DeviceListRequestMessage with it and sends DeviceDisconnectMessage when
  * one goes away. It shows the loading overlay between StartLoadingMessage and StopLoadingMessage,
  * sending LoadingTimeoutMessage if it stays up too long, and its home action sends GotoHomeMessage
- * and shows the home screen. Two more actions show the profile sync screen and the sign-in dialog.
+ * and shows the home screen. Two more actions open or close the profile sync panel (its own region
+ * beside MainRegion, so a download can reopen the settings page shown there) and show the sign-in
+ * dialog.
  */
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
@@ -38,6 +40,9 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
 
     [ObservableProperty]
     private bool _isLoading;
+
+    [ObservableProperty]
+    private bool _isSyncOpen;
 
     [ObservableProperty]
     private string? _loadingContent;
@@ -80,7 +85,8 @@ public partial class MainWindowViewModel : ObservableRecipient, IRecipient<Start
     [RelayCommand]
     private void GotoConfigSync()
     {
-        _regionManager.RequestNavigate("MainRegion", nameof(ConfigSyncView));
+        IsSyncOpen = !IsSyncOpen;
+        if (IsSyncOpen) { _regionManager.RequestNavigate("SyncRegion", nameof(ConfigSyncView)); }
     }
 
     [RelayCommand]
