@@ -206,9 +206,9 @@ public partial class GamepadConfigViewModel
 
     #region Profiles
     /// <summary>
-    /// A profile chosen in the list becomes the selected one and is written to the pad. Changes made
-    /// by the code itself set a flag and do their own work (creating, removing, opening), or set
-    /// the profile already selected (LoadConfigs, also after a reset).
+    /// A profile chosen in the list, or a new one named in CreateConfigAsync, becomes the selected
+    /// one and is written to the pad. Other changes made by the code itself set a flag and do their
+    /// own work (removing, opening), or set the profile already selected (LoadConfigs, also after a reset).
     /// </summary>
     partial void OnCurrentConfigChanged(ConfigModel? oldValue, ConfigModel? newValue)
     {
@@ -252,8 +252,8 @@ public partial class GamepadConfigViewModel
 
     /// <summary>
     /// Stores a new profile as _pendingCreateConfig and has it named in ConfigRenameView; cancelled,
-    /// CleanupPendingConfig removes it. Named, it becomes the selected profile and, like the first
-    /// profile of a pad, starts as what the pad holds now.
+    /// CleanupPendingConfig removes it. Named, it is stored and made CurrentConfig, so
+    /// OnCurrentConfigChanged selects it and applies it with a default GamepadConfig.
     /// </summary>
     [RelayCommand]
     private async Task CreateConfigAsync()
@@ -285,17 +285,8 @@ public partial class GamepadConfigViewModel
             var created = _pendingCreateConfig;
             _pendingCreateConfig = null;
             created.ConfigName = configName;
-            _isNavigating = true;
-            try
-            {
-                SelectConfig(CurrentConfig, created);
-                CurrentConfig = created;
-            }
-            finally
-            {
-                _isNavigating = false;
-            }
-            await InitializeConfigFromHardwareAsync();
+            ConfigStorageService.Update(Mapper.Map<ConfigModel, Config>(created));
+            CurrentConfig = created;
             Messenger.Send(new UploadConfigMessage());
         }
         catch (Exception)

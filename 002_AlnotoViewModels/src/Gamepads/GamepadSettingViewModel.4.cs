@@ -21,7 +21,6 @@ using Alnoto.Shared.Models.Macros;
 using Alnoto.Shared.Services;
 using Alnoto.Storage.Contracts.Configs;
 using Alnoto.Storage.Contracts.Macros;
-using Alnoto.Storage.Domain.Macros;
 using AutoMapper;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Prism.Dialogs;
@@ -88,7 +87,7 @@ public partial class GamepadSettingViewModel
     [ObservableProperty] private int _lightBreath;
     [ObservableProperty] private Point _sensorSensitivityP1;
     [ObservableProperty] private Point _sensorSensitivityP2;
-    [ObservableProperty] private int _sensorDeadZoneMax;
+    [ObservableProperty] private int _sensorDeadZoneMax = 100;
     [ObservableProperty] private double _leftRockerMiddle;
     [ObservableProperty] private double _leftRockerEdge;
     [ObservableProperty] private double _rightRockerMiddle;
@@ -448,12 +447,9 @@ public partial class GamepadSettingViewModel
     }
 
     /// <summary>
-    /// The stored macro of an M key: the one in MacroCollection (with its actions), else from the
-    /// macro store.
+    /// The stored macro of an M key: the one in MacroCollection (with its actions), or null.
     /// </summary>
-    private MacroModel LoadMacro(Guid macroId) =>
-        macroId == Guid.Empty ? null : MacroCollection.FirstOrDefault(macro => macro.Id == macroId)
-            ?? Mapper.Map<Macro, MacroModel>(MacroStorageService.Get(macroId));
+    private MacroModel LoadMacro(Guid macroId) => MacroCollection.FirstOrDefault(macro => macro.Id == macroId);
 
     #endregion
 }

@@ -16,7 +16,6 @@ using Alnoto.Shared.Messages.Configs;
 using Alnoto.Shared.Models.Configs;
 using Alnoto.Shared.Models.Devices;
 using Alnoto.Shared.Models.Mouses;
-using Alnoto.Storage.Domain.Configs;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -346,15 +345,12 @@ public partial class MouseSettingViewModel
                 return;
             }
             int code = Convert.ToInt32(message.KeyCode, 16);
-            var (action, data) = (code & 0x0F) switch
+            int index = (code & 0x0F) - 1;
+            if (index < 0 || index > 4)
             {
-                1 => (mouseConfig.LeftAction, mouseConfig.LeftData),
-                2 => (mouseConfig.RightAction, mouseConfig.RightData),
-                3 => (mouseConfig.MiddleAction, mouseConfig.MiddleData),
-                4 => (mouseConfig.ForwardAction, mouseConfig.ForwardData),
-                5 => (mouseConfig.BackwardAction, mouseConfig.BackwardData),
-                _ => (0, null)
-            };
+                return;
+            }
+            var (action, data) = ButtonBindings(mouseConfig)[index];
             if (string.IsNullOrEmpty(data))
             {
                 return;

@@ -10,7 +10,6 @@ using Alnoto.Core;
 using Alnoto.Infrastructure.Attributes.Mouses;
 using Alnoto.Infrastructure.Helpers;
 using Alnoto.Shared.Data;
-using Alnoto.Shared.Messages.Configs;
 using Alnoto.Shared.Models.Configs;
 using Alnoto.Shared.Models.Macros;
 using Alnoto.Shared.Models.Mouses;
@@ -341,16 +340,20 @@ public partial class MouseSettingViewModel
         {
             return null;
         }
-        var bindings = new[]
-        {
-            (mouseConfig.LeftAction, mouseConfig.LeftData),
-            (mouseConfig.RightAction, mouseConfig.RightData),
-            (mouseConfig.MiddleAction, mouseConfig.MiddleData),
-            (mouseConfig.ForwardAction, mouseConfig.ForwardData),
-            (mouseConfig.BackwardAction, mouseConfig.BackwardData),
-        };
-        return bindings.FirstOrDefault(item => (MouseActionType)item.Item1 == mouseActionType).Item2;
+        return ButtonBindings(mouseConfig).FirstOrDefault(item => (MouseActionType)item.Action == mouseActionType).Data;
     }
+
+    /// <summary>
+    /// The stored (Action, Data) of the buttons in key-code order: left, right, middle, forward, backward.
+    /// </summary>
+    private static (int Action, string Data)[] ButtonBindings(MouseConfig mouseConfig) => new[]
+    {
+        (mouseConfig.LeftAction, mouseConfig.LeftData),
+        (mouseConfig.RightAction, mouseConfig.RightData),
+        (mouseConfig.MiddleAction, mouseConfig.MiddleData),
+        (mouseConfig.ForwardAction, mouseConfig.ForwardData),
+        (mouseConfig.BackwardAction, mouseConfig.BackwardData),
+    };
 
     /// <summary>
     /// Reads the buttons' functions from the mouse (Iton DLL; the other backends have no reply the
