@@ -253,7 +253,8 @@ public partial class GamepadConfigViewModel
     /// <summary>
     /// Stores a new profile as _pendingCreateConfig and has it named in ConfigRenameView; cancelled,
     /// CleanupPendingConfig removes it. Named, it is stored and made CurrentConfig, so
-    /// OnCurrentConfigChanged selects it and applies it with a default GamepadConfig.
+    /// OnCurrentConfigChanged selects it and applies it with a default GamepadConfig. SyncService
+    /// uploads it with the next UploadConfigMessage, as its CloudSyncTime is still empty.
     /// </summary>
     [RelayCommand]
     private async Task CreateConfigAsync()
@@ -287,7 +288,6 @@ public partial class GamepadConfigViewModel
             created.ConfigName = configName;
             ConfigStorageService.Update(Mapper.Map<ConfigModel, Config>(created));
             CurrentConfig = created;
-            Messenger.Send(new UploadConfigMessage());
         }
         catch (Exception)
         {
