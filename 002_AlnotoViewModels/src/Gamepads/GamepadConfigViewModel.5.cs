@@ -237,17 +237,25 @@ public partial class GamepadConfigViewModel
     }
 
     /// <summary>
-    /// Stores the choice, so LoadConfigs picks the new profile next time.
+    /// Stores the choice, so LoadConfigs picks the new profile next time. Only the flag changes on
+    /// the stored records, which keep their cloud sync fields and change time.
     /// </summary>
     private void SelectConfig(ConfigModel? oldConfig, ConfigModel newConfig)
     {
         if (oldConfig != null && oldConfig != newConfig)
         {
             oldConfig.IsSelected = false;
-            ConfigStorageService.Update(Mapper.Map<ConfigModel, Config>(oldConfig));
+            StoreSelected(oldConfig.Id, false);
         }
         newConfig.IsSelected = true;
-        ConfigStorageService.Update(Mapper.Map<ConfigModel, Config>(newConfig));
+        StoreSelected(newConfig.Id, true);
+    }
+
+    private void StoreSelected(Guid configId, bool isSelected)
+    {
+        var config = ConfigStorageService.Get(configId);
+        config.IsSelected = isSelected;
+        ConfigStorageService.Update(config);
     }
 
     /// <summary>
