@@ -235,55 +235,56 @@ public partial class GamepadSettingViewModel
 
     /// <summary>
     /// Stores the view model's values in the GamepadConfig of this profile and pad: the shared
-    /// helper copies what the *Aware interfaces carry, this adds the rest.
+    /// helper copies what the *Aware interfaces carry, this adds the rest before it saves.
     /// </summary>
     private void UpdateGamepadConfig()
     {
         if (CurrentConfig == null)
             return;
-        var config = GamepadConfigHelper.UpdateGamepadConfig(this, CurrentConfig.Id, GamepadConfigStorageService, ConfigStorageService);
-        config.GamepadKeySelect = (byte)GamepadKeySelect;
-        config.GamepadKeyStart = (byte)GamepadKeyStart;
-        config.FuncA = (int)FuncA;
-        config.FuncB = (int)FuncB;
-        config.FuncX = (int)FuncX;
-        config.FuncY = (int)FuncY;
-        config.FuncLB = (int)FuncLB;
-        config.FuncRB = (int)FuncRB;
-        config.FuncLT = (int)FuncLT;
-        config.FuncRT = (int)FuncRT;
-        config.FuncUp = (int)FuncUp;
-        config.FuncDown = (int)FuncDown;
-        config.FuncLeft = (int)FuncLeft;
-        config.FuncRight = (int)FuncRight;
-        config.FuncL3 = (int)FuncL3;
-        config.FuncR3 = (int)FuncR3;
-        config.FuncMinus = (int)FuncMinus;
-        config.FuncPlus = (int)FuncPlus;
-        config.FuncSelect = (int)FuncSelect;
-        config.FuncStart = (int)FuncStart;
-        config.MacroM1 = MacroM1?.Id ?? Guid.Empty;
-        config.MacroM2 = MacroM2?.Id ?? Guid.Empty;
-        config.MacroM3 = MacroM3?.Id ?? Guid.Empty;
-        config.MacroM4 = MacroM4?.Id ?? Guid.Empty;
-        config.MacroML = MacroML?.Id ?? Guid.Empty;
-        config.MacroMR = MacroMR?.Id ?? Guid.Empty;
-        config.KeyDebounceMs = KeyDebounceMs;
-        config.RockerAdvanced = RockerAdvanced;
-        config.RockerDebounce = RockerDebounce;
-        config.LeftRockerSensitivityValue = LeftRockerSensitivityValue;
-        config.RightRockerSensitivityValue = RightRockerSensitivityValue;
-        config.LeftRockerSensitivityCurve = (int)LeftRockerSensitivityCurve;
-        config.RightRockerSensitivityCurve = (int)RightRockerSensitivityCurve;
-        config.LeftTriggerSensitivityCurve = (int)LeftTriggerSensitivityCurve;
-        config.RightTriggerSensitivityCurve = (int)RightTriggerSensitivityCurve;
-        config.TriggerExchange = TriggerExchange;
-        config.TurboLevel = TurboLevel;
-        config.MotorTriggerMode = MotorTriggerMode;
-        config.SensorSensitivityP1 = SensorSensitivityP1.Cvt();
-        config.SensorSensitivityP2 = SensorSensitivityP2.Cvt();
-        config.SensorSensitivityCurve = (int)SensorSensitivityCurve;
-        GamepadConfigStorageService.Update(config);
+        GamepadConfigHelper.UpdateGamepadConfig(this, CurrentConfig.Id, GamepadConfigStorageService, ConfigStorageService, config =>
+        {
+            config.GamepadKeySelect = (byte)GamepadKeySelect;
+            config.GamepadKeyStart = (byte)GamepadKeyStart;
+            config.FuncA = (int)FuncA;
+            config.FuncB = (int)FuncB;
+            config.FuncX = (int)FuncX;
+            config.FuncY = (int)FuncY;
+            config.FuncLB = (int)FuncLB;
+            config.FuncRB = (int)FuncRB;
+            config.FuncLT = (int)FuncLT;
+            config.FuncRT = (int)FuncRT;
+            config.FuncUp = (int)FuncUp;
+            config.FuncDown = (int)FuncDown;
+            config.FuncLeft = (int)FuncLeft;
+            config.FuncRight = (int)FuncRight;
+            config.FuncL3 = (int)FuncL3;
+            config.FuncR3 = (int)FuncR3;
+            config.FuncMinus = (int)FuncMinus;
+            config.FuncPlus = (int)FuncPlus;
+            config.FuncSelect = (int)FuncSelect;
+            config.FuncStart = (int)FuncStart;
+            config.MacroM1 = MacroM1?.Id ?? Guid.Empty;
+            config.MacroM2 = MacroM2?.Id ?? Guid.Empty;
+            config.MacroM3 = MacroM3?.Id ?? Guid.Empty;
+            config.MacroM4 = MacroM4?.Id ?? Guid.Empty;
+            config.MacroML = MacroML?.Id ?? Guid.Empty;
+            config.MacroMR = MacroMR?.Id ?? Guid.Empty;
+            config.KeyDebounceMs = KeyDebounceMs;
+            config.RockerAdvanced = RockerAdvanced;
+            config.RockerDebounce = RockerDebounce;
+            config.LeftRockerSensitivityValue = LeftRockerSensitivityValue;
+            config.RightRockerSensitivityValue = RightRockerSensitivityValue;
+            config.LeftRockerSensitivityCurve = (int)LeftRockerSensitivityCurve;
+            config.RightRockerSensitivityCurve = (int)RightRockerSensitivityCurve;
+            config.LeftTriggerSensitivityCurve = (int)LeftTriggerSensitivityCurve;
+            config.RightTriggerSensitivityCurve = (int)RightTriggerSensitivityCurve;
+            config.TriggerExchange = TriggerExchange;
+            config.TurboLevel = TurboLevel;
+            config.MotorTriggerMode = MotorTriggerMode;
+            config.SensorSensitivityP1 = SensorSensitivityP1.Cvt();
+            config.SensorSensitivityP2 = SensorSensitivityP2.Cvt();
+            config.SensorSensitivityCurve = (int)SensorSensitivityCurve;
+        });
     }
 
     /// <summary>

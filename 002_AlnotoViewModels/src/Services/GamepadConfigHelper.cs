@@ -99,11 +99,11 @@ public static class GamepadConfigHelper
     /// <summary>
     /// Finds the stored GamepadConfig of this profile and pad (ConfigId and DeviceId ==
     /// Device.DeviceMode; else the profile's record with no DeviceId, which is taken over for this
-    /// pad) or creates it, copies into it every value the view model's Aware interfaces carry,
-    /// saves it, stamps the profile's LastModificationTime and returns it.
+    /// pad) or creates it, copies into it every value the view model's Aware interfaces carry and
+    /// what copyRest adds, saves it, stamps the profile's LastModificationTime and returns it.
     /// </summary>
     public static GamepadConfig UpdateGamepadConfig(IGamepadFullAware vm, Guid configId, IGamepadConfigStorageService storage,
-        IConfigStorageService configStorage)
+        IConfigStorageService configStorage, Action<GamepadConfig> copyRest = null)
     {
         var deviceId = ((IKeyMapAware)vm).Device.DeviceMode;
         var config = storage.Find(item => item.ConfigId == configId && item.DeviceId == deviceId)
@@ -210,6 +210,7 @@ public static class GamepadConfigHelper
         config.SensorSensitivityY = vm.SensorSensitivityY;
         config.SensorSensitivityValue = vm.SensorSensitivityValue;
         config.SensorDeadZoneValue = vm.SensorDeadZoneValue;
+        copyRest?.Invoke(config);
 
         if (isNew)
             storage.Create(config);
