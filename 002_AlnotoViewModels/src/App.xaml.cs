@@ -24,6 +24,7 @@ using Alnoto.Storage.Helpers;
 using Alnoto.Storage.Services.Configs;
 using Alnoto.Storage.Services.Macros;
 using Alnoto.Storage.Services.Mouses;
+using Alnoto.ViewModels;
 using Alnoto.ViewModels.Configs;
 using Alnoto.ViewModels.Dialogs;
 using Alnoto.ViewModels.Gamepads;
@@ -75,6 +76,7 @@ public partial class App : PrismApplication
         containerRegistry.RegisterSingleton<IGamepadHardwareLoader, GamepadHardwareLoader>();
         containerRegistry.RegisterInstance(MouseDeviceManager.Instance);
         containerRegistry.RegisterSingleton<SyncService>();
+        containerRegistry.RegisterSingleton<MainWindowViewModel>();
 
         var dialogService = new DialogService(type => Container.Resolve(type));
         dialogService.RegisterDialog<ModalView, ModalViewModel>();
