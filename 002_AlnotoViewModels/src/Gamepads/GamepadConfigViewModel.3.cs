@@ -87,8 +87,8 @@ namespace Alnoto.ViewModels.Gamepads
             if (currentGamepadConfig == null)
             {
                 // Only the exact string "G3 Ultra 8K" starts with sensor sensitivity X 1 and Y 1.
-                // Every other model starts at X 4 and Y 2. All other fields keep whatever a new
-                // GamepadConfig holds.
+                // Every other model starts at X 4 and Y 2. The lamp count is the pad's, as held;
+                // all other fields keep whatever a new GamepadConfig holds.
                 bool is8K = Device.DeviceMode == "G3 Ultra 8K";
                 currentGamepadConfig = new GamepadConfig
                 {
@@ -97,7 +97,8 @@ namespace Alnoto.ViewModels.Gamepads
                     DeviceId = Device.DeviceMode,
                     SensorMapType = 1,
                     SensorSensitivityX = is8K ? 1 : 4,
-                    SensorSensitivityY = is8K ? 1 : 2
+                    SensorSensitivityY = is8K ? 1 : 2,
+                    LightCount = LightCount
                 };
                 // The new record is saved before any device work. It therefore exists in storage
                 // for the next call even if a later step returns early.
@@ -224,6 +225,8 @@ namespace Alnoto.ViewModels.Gamepads
             RightTriggerSensitivityP1 = currentGamepadConfig.RightTriggerSensitivityP1?.Cvt() ?? default;
             RightTriggerSensitivityP2 = currentGamepadConfig.RightTriggerSensitivityP2?.Cvt() ?? default;
             RightTriggerSensitivityCurve = (GamepadSensitivityType)currentGamepadConfig.RightTriggerSensitivityCurve;
+            SensorSensitivityP1 = currentGamepadConfig.SensorSensitivityP1?.Cvt() ?? default;
+            SensorSensitivityP2 = currentGamepadConfig.SensorSensitivityP2?.Cvt() ?? default;
 
             // Each turbo setting is a single enum value, so a key can be Manual or Automatic but
             // never both. The two turbo lists built near the end rely on this.
@@ -276,6 +279,7 @@ namespace Alnoto.ViewModels.Gamepads
             }
 
             LightBrightness = currentGamepadConfig.LightBrightness;
+            LightCount = currentGamepadConfig.LightCount;
             LightBreath = currentGamepadConfig.LightBreath;
 
             RockerReturnRate = currentGamepadConfig.RockerReturnRate;

@@ -291,7 +291,7 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
         try
         {
             await GamepadConfigInitializer.ResetToFactoryAsync(
-                this, _gamepadDeviceManager, GamepadHardwareLoader,
+                this, CurrentConfig.Id, _gamepadDeviceManager, GamepadHardwareLoader,
                 GamepadConfigStorageService, UpdateGamepadConfig);
 
             // Reload configs and UI

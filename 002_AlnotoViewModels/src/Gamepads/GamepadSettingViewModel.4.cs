@@ -118,6 +118,7 @@ public partial class GamepadSettingViewModel
         // The profile screen's open manager: shared, never opened a second time here.
         _gamepadDeviceManager = navigationContext.Parameters.GetValue<GamepadDeviceManager>("GamepadManager");
         GamepadDevice = Device?.GamepadDevice;
+        SettingType = Device != null && CurrentConfig != null;
         IsActive = true;
 
         GamepadHardwareLoader.LoadMacro(this);
@@ -177,6 +178,7 @@ public partial class GamepadSettingViewModel
         HasM4 = info?.HasM4 ?? false;
         HasML = info?.HasML ?? false;
         HasMR = info?.HasMR ?? false;
+        HasLight = info?.HasLight ?? false;
     }
 
     /// <summary>
@@ -430,6 +432,7 @@ public partial class GamepadSettingViewModel
 
         if (config.LightColor != null)
             LightColor = (Color)ColorConverter.ConvertFromString(config.LightColor);
+        LightCount = config.LightCount;
         LightBrightness = config.LightBrightness;
         LightBreath = config.LightBreath;
         LightModeIndex = config.LightModeIndex;

@@ -2,9 +2,9 @@
  * Fills a gamepad profile from the pad itself: InitializeFromHardwareAsync reads the pad's current
  * settings into the view model through GamepadHardwareLoader's Load methods and the button map
  * through GamepadConfigHelper.LoadSentKeysAsync (the first profile of a pad), ResetToFactoryAsync
- * first resets the pad to its factory settings (ResetHardwareAsync) and then does the same. Either
- * way the view model's update callback stores the values as the profile's GamepadConfig, which is
- * then marked as matching the pad.
+ * first resets the pad to its factory settings (ResetHardwareAsync), empties the profile's stored
+ * record and then does the same. Either way the view model's update callback stores the values as
+ * the profile's GamepadConfig, which is then marked as matching the pad.
  */
 using Alnoto.Infrastructure.Manager;
 using Alnoto.Shared.Models.Gamepads;
@@ -35,10 +35,19 @@ public static class GamepadConfigInitializer
         storage.Update(config);
     }
 
-    public static async Task ResetToFactoryAsync(IGamepadFullAware vm, GamepadDeviceManager manager,
+    /// <summary>
+    /// Resets the pad, empties the profile's stored record for it down to its Id, ConfigId,
+    /// DeviceId and CloudDeviceConfigId (so no value from before the reset stays stored) and stores
+    /// the pad's factory values read back.
+    /// </summary>
+    public static async Task ResetToFactoryAsync(IGamepadFullAware vm, Guid configId, GamepadDeviceManager manager,
         IGamepadHardwareLoader loader, IGamepadConfigStorageService storage, Func<GamepadConfig> updateGamepadConfig)
     {
         await loader.ResetHardwareAsync(manager);
+        var deviceId = ((IKeyMapAware)vm).Device.DeviceMode;
+        var old = storage.Find(item => item.ConfigId == configId && item.DeviceId == deviceId);
+        if (old != null)
+            storage.Update(new GamepadConfig { Id = old.Id, ConfigId = old.ConfigId, DeviceId = old.DeviceId, CloudDeviceConfigId = old.CloudDeviceConfigId });
         await InitializeFromHardwareAsync(vm, manager, loader, storage, updateGamepadConfig);
     }
 }
