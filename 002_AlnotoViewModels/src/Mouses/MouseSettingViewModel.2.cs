@@ -195,6 +195,8 @@ public partial class MouseSettingViewModel
             return;
         }
         IsActive = true;
+        // One screen serves every mouse: the stages are refilled from this mouse's profile.
+        MouseDpiCollection.Clear();
         _ = RunDeviceWorkAsync(async () =>
         {
             await OpenMouseAsync();
