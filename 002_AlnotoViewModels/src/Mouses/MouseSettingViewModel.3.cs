@@ -117,12 +117,12 @@ public partial class MouseSettingViewModel
                 // Each stage's X DPI (the stage data holds it twice, so every other slot); its Y
                 // DPI is the stage's own Y value with separate X and Y DPI on, its X value otherwise.
                 var stages = XviDataMapper.ConvertDpiValuesToXviStageData(dpiValues, MouseDevice.MouseInfo.DpiStep);
+                var yStages = IsXyDpiEnabled
+                    ? XviDataMapper.ConvertDpiValuesToXviStageData(dpiValues.Select((item, i) => i < MouseDpiCollection.Count
+                        ? new MouseDpiValue { DpiValue = Convert.ToUInt16(MouseDpiCollection[i].DpiActuallyValueY) } : item).ToArray(), MouseDevice.MouseInfo.DpiStep)
+                    : stages;
                 var dpiXValues = stages.Where((_, i) => i % 2 == 0).ToArray();
-                var yValues = dpiValues.Select((item, i) => i < MouseDpiCollection.Count
-                    ? new MouseDpiValue { DpiValue = Convert.ToUInt16(MouseDpiCollection[i].DpiActuallyValueY) } : item).ToArray();
-                var dpiYValues = IsXyDpiEnabled
-                    ? XviDataMapper.ConvertDpiValuesToXviStageData(yValues, MouseDevice.MouseInfo.DpiStep).Where((_, i) => i % 2 == 0).ToArray()
-                    : dpiXValues;
+                var dpiYValues = yStages.Where((_, i) => i % 2 == 0).ToArray();
                 var colors = dpiValues.Select(item => item.DpiColor).ToArray();
                 await MouseDeviceManager.SetDpiDirectAsync(Device.HidDevice, OutputReportId, InputReportId, dpiIndex, dpiXValues, dpiYValues, colors);
                 break;

@@ -97,6 +97,14 @@ public static class GamepadConfigHelper
     }
 
     /// <summary>
+    /// The stored GamepadConfig of this profile and pad (DeviceId == the pad's DeviceMode), else
+    /// the profile's record with no DeviceId, or null.
+    /// </summary>
+    public static GamepadConfig FindGamepadConfig(IGamepadConfigStorageService storage, Guid configId, string deviceId) =>
+        storage.Find(item => item.ConfigId == configId && item.DeviceId == deviceId)
+            ?? storage.Find(item => item.ConfigId == configId && string.IsNullOrEmpty(item.DeviceId));
+
+    /// <summary>
     /// Finds the stored GamepadConfig of this profile and pad (ConfigId and DeviceId ==
     /// Device.DeviceMode; else the profile's record with no DeviceId, which is taken over for this
     /// pad) or creates it, copies into it every value the view model's Aware interfaces carry and
@@ -106,8 +114,7 @@ public static class GamepadConfigHelper
         IConfigStorageService configStorage, Action<GamepadConfig> copyRest = null)
     {
         var deviceId = ((IKeyMapAware)vm).Device.DeviceMode;
-        var config = storage.Find(item => item.ConfigId == configId && item.DeviceId == deviceId)
-            ?? storage.Find(item => item.ConfigId == configId && string.IsNullOrEmpty(item.DeviceId));
+        var config = FindGamepadConfig(storage, configId, deviceId);
         var isNew = config == null;
         config ??= new GamepadConfig { Id = Guid.NewGuid(), ConfigId = configId };
         config.DeviceId = deviceId;

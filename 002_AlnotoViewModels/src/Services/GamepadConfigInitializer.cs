@@ -44,8 +44,7 @@ public static class GamepadConfigInitializer
         IGamepadHardwareLoader loader, IGamepadConfigStorageService storage, Func<GamepadConfig> updateGamepadConfig)
     {
         await loader.ResetHardwareAsync(manager);
-        var deviceId = ((IKeyMapAware)vm).Device.DeviceMode;
-        var old = storage.Find(item => item.ConfigId == configId && item.DeviceId == deviceId);
+        var old = GamepadConfigHelper.FindGamepadConfig(storage, configId, ((IKeyMapAware)vm).Device.DeviceMode);
         if (old != null)
             storage.Update(new GamepadConfig { Id = old.Id, ConfigId = old.ConfigId, DeviceId = old.DeviceId, CloudDeviceConfigId = old.CloudDeviceConfigId });
         await InitializeFromHardwareAsync(vm, manager, loader, storage, updateGamepadConfig);
