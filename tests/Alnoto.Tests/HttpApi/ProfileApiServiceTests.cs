@@ -1,6 +1,7 @@
 /*
  * ProfileApiService against the cloud stand-in: each account call, the error envelope through
- * ParseResponse, the null envelope when nothing listens, and RemoveToken.
+ * ParseResponse, the null envelope when nothing listens or a gateway answers with a page, and the
+ * token (a second AddToken replaces the first; RemoveToken drops it).
  */
 using System.Net;
 using System.Net.Sockets;
@@ -8,6 +9,8 @@ using Alnoto.HttpApi;
 using Alnoto.HttpApi.Contracts.Profiles;
 using Alnoto.HttpApi.Services.Profiles;
 using Alnoto.HttpApi.Services.Updates;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 
 namespace Alnoto.Tests.HttpApi;
 
@@ -108,6 +111,34 @@ public class ProfileApiServiceTests(CloudServerFixture server) : IClassFixture<C
 
         Assert.Null(login);
         Assert.False(available);
+    }
+
+    [Fact]
+    public async Task GatewayErrorPage_GivesNullEnvelope()
+    {
+        var gateway = WebApplication.Create();
+        gateway.Urls.Add("http://127.0.0.1:0");
+        gateway.MapPost("/users/login", () => Results.Content("<html><body>502 Bad Gateway</body></html>", "text/html", statusCode: 502));
+        await gateway.StartAsync();
+        await using var _ = gateway;
+
+        var login = await new ProfileApiService(ApiSettings.CreateClient(gateway.Urls.Single() + "/"))
+            .LoginUserAsync(new LoginUserInput { Username = "u", Password = "p", Source = 1 });
+
+        Assert.Null(login);
+    }
+
+    [Fact]
+    public async Task AddToken_Again_SendsTheNewToken()
+    {
+        var (_, first) = await Register();
+        var (second, token) = await Register();
+        _profile.AddToken(first);
+
+        _profile.AddToken(token);
+        var result = await _profile.GetUserInfoAsync();
+
+        Assert.Equal(second, result.Data.Username);
     }
 
     [Fact]

@@ -2,11 +2,11 @@
  * Wraps the account endpoints: sending and checking verification codes, registering, logging in,
  * reading user info and sending feedback. Each call builds a request, posts any input as JSON and
  * returns the code/msg/data envelope. The four calls that take account input go through
- * ParseResponse, so a rejected request still yields the server's error envelope. The header set by
+ * ParseResponse, so a rejected request still yields the server's error envelope (or null when the
+ * answer holds none). The header set by
  * AddToken rides on every later request through this client until RemoveToken.
  */
 using System;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Alnoto.HttpApi.Contracts.Profiles;
 using Newtonsoft.Json;
@@ -42,10 +42,16 @@ public class ProfileApiService : IProfileApiService
             return null;
         }
 
-        // An error status with a body is parsed from the raw text after Regex.Unescape converts
-        // backslash escape sequences into their characters; a body that is not valid JSON throws
-        // from JsonConvert.
-        return JsonConvert.DeserializeObject<Contracts.Core.ResultDto<T>>(Regex.Unescape(response.Content));
+        // An error status with a body is parsed from the raw text; a body that is not the JSON
+        // envelope, such as a gateway's error page, yields null like a failure with no body.
+        try
+        {
+            return JsonConvert.DeserializeObject<Contracts.Core.ResultDto<T>>(response.Content);
+        }
+        catch (JsonException)
+        {
+            return null;
+        }
     }
         
     public async Task<Contracts.Core.ResultDto<Contracts.Profiles.VerificationCodeDto>> GetVerificationCodeAsync(GetVerificationCodeInput input)
@@ -99,7 +105,8 @@ public class ProfileApiService : IProfileApiService
     public void AddToken(string token)
     {
         // Stored as a client default, so every later request through this instance carries it;
-        // token "abc" is sent as "Bearer abc".
+        // token "abc" is sent as "Bearer abc". A token set before is replaced, not sent beside it.
+        RemoveToken();
         RestClient.AddDefaultHeader("Authorization", "Bearer " + token);
     }
 
