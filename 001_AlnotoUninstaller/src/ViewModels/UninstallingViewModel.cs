@@ -128,7 +128,10 @@ namespace Alnoto.Uninstaller.ViewModels
 
             // Existence is checked in the registry view that matches the OS bitness; the delete
             // then removes the whole tree, values and subkeys included, and a failure is ignored.
-            if (RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, view).OpenSubKey(subKeyPath) != null)
+            // Both keys opened for the check are closed when the method returns.
+            using var baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, view);
+            using var subKey = baseKey.OpenSubKey(subKeyPath);
+            if (subKey != null)
             {
                 try
                 {
