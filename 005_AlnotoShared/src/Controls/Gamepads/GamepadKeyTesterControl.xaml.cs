@@ -691,8 +691,11 @@ namespace Alnoto.Shared.Controls.Gamepads
             {
                 // 如果找不到映射，回退到F1默认图片
                 LoadF1Images();
-                // The fallback reloads the default F1 images only. It does not call
-                // UpdateJoystickConfig.
+                // The fallback shows no Fn or Turbo picture, as the F1 default has none, and
+                // takes the F1 stick layout, so nothing of a model shown before stays.
+                FnImageSource = null;
+                TurboImageSource = null;
+                UpdateJoystickConfig("F1");
                 return;
             }
 

@@ -79,8 +79,9 @@ namespace Alnoto.Shared.Controls.Gamepads
         {
             base.OnApplyTemplate();
             // The handler is registered on this control rather than on a template part, so it
-            // catches the event bubbling up from any step; every call to OnApplyTemplate adds one
-            // more registration.
+            // catches the event bubbling up from any step; a template applied again replaces the
+            // registration instead of adding a second one.
+            RemoveHandler(GamepadTurboStep.SelectionChangedEvent, new RoutedEventHandler(OnChangeMotorLevel));
             AddHandler(GamepadTurboStep.SelectionChangedEvent, new RoutedEventHandler(OnChangeMotorLevel));
         }
 

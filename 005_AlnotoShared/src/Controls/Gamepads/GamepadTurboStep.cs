@@ -1,6 +1,6 @@
 /*
  * A button that stands for one turbo speed step: CurrentSpeed is the level it represents and
- * SpeedLevel is the level currently selected. IsLight is recalculated whenever SpeedLevel changes.
+ * SpeedLevel is the level currently selected. IsLight is recalculated whenever either changes.
  * A click raises the bubbling SelectionChanged event with CurrentSpeed as its source, for the
  * enclosing GamepadTurboSpeed to handle.
  */
@@ -29,11 +29,10 @@ namespace Alnoto.Shared.Controls.Gamepads
             DependencyProperty.Register("CurrentSpeed",
                 typeof(int),
                 typeof(GamepadTurboStep),
-                new PropertyMetadata(0));
+                new PropertyMetadata(0, OnSpeedLevelChanged));
 
         /// <summary>
-        /// Only SpeedLevel has a change callback, so changing CurrentSpeed alone leaves IsLight as
-        /// it was until SpeedLevel changes again.
+        /// SpeedLevel and CurrentSpeed share one change callback, so IsLight follows either.
         /// </summary>
         public static readonly DependencyProperty SpeedLevelProperty =
             DependencyProperty.Register("SpeedLevel",
@@ -83,8 +82,8 @@ namespace Alnoto.Shared.Controls.Gamepads
             if (d is GamepadTurboStep step)
             {
                 // Example: with steps for speeds 1 to 5 and SpeedLevel 3, steps 1, 2 and 3 light
-                // up and steps 4 and 5 stay dark. The callback does not run while SpeedLevel keeps
-                // its default of 0, so IsLight starts out false for every step.
+                // up and steps 4 and 5 stay dark. The callback does not run while both keep their
+                // defaults, so IsLight starts out false.
                 step.IsLight = step.CurrentSpeed <= step.SpeedLevel;
             }
         }

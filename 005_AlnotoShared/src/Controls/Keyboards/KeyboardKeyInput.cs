@@ -99,6 +99,8 @@ namespace Alnoto.Shared.Controls.Keyboards
             // Every key is marked handled, including ignored modifiers and unknown keys, so none
             // reaches the text box's own key handling.
             e.Handled = true;
+            // F10 and Alt combinations arrive as Key.System, with the real key in SystemKey.
+            var key = e.Key == Key.System ? e.SystemKey : e.Key;
             if (
                 new List<Key>()
                 {
@@ -111,13 +113,13 @@ namespace Alnoto.Shared.Controls.Keyboards
                     Key.LWin,
                     Key.RWin,
                     Key.Apps,
-                }.Contains(e.Key)
+                }.Contains(key)
             )
                 return;
 
             // Converts the WPF key to a Windows virtual-key code, the number that is cast to the
             // key type and used as the map key.
-            var keyCode = KeyInterop.VirtualKeyFromKey(e.Key);
+            var keyCode = KeyInterop.VirtualKeyFromKey(key);
             var currentKeyType = (KeyboardNormalKeyType)keyCode;
 
             if (!DeviceData.Keyboard.NormalKeyNameMap.TryGetValue(currentKeyType, out var keyText))

@@ -86,12 +86,14 @@ namespace Alnoto.Shared.Controls.Keyboards
                 return;
 
             // -2 disables the key and skips all decoding, so IsChanged and CurrentKeyText keep
-            // their earlier values.
+            // their earlier values. Any other value after -2 enables the key again.
             if (sender.KeyData == -2)
             {
                 d.SetCurrentValue(IsEnabledProperty, false);
                 return;
             }
+            if ((int)e.OldValue == -2)
+                d.SetCurrentValue(IsEnabledProperty, true);
 
             // On a little-endian machine the reversal puts the highest byte first: KeyData
             // 0x11223344 gives kd = 11, 22, 33, 44, so kd[0] is the top byte and kd[3] the lowest,

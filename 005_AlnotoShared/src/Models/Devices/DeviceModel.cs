@@ -35,15 +35,17 @@ namespace Alnoto.Shared.Models.Devices
 		private bool _isConnected;
 
 		[ObservableProperty]
+		[NotifyPropertyChangedFor(nameof(LightDisplayImage))]
 		private ImageSource? _image;
 
 		/// <summary>
-		/// Falls back to Image when no light image is set; as a plain computed property it raises
-		/// no change notification when LightImage or Image changes.
+		/// Falls back to Image when no light image is set; a change of LightImage or Image raises
+		/// its change notification too.
 		/// </summary>
 		public ImageSource? LightDisplayImage => LightImage ?? Image;
 
 		[ObservableProperty]
+		[NotifyPropertyChangedFor(nameof(LightDisplayImage))]
 		private ImageSource? _lightImage;
 
 		[ObservableProperty]

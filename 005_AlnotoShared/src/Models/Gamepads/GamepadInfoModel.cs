@@ -80,6 +80,7 @@ public partial class GamepadInfoModel : DeviceInfoModel
 
     // 光源页专用图片
     [ObservableProperty]
+    [NotifyPropertyChangedFor(nameof(LightDisplayImage))]
     private ImageSource _lightImage;
 
     /// <summary>
