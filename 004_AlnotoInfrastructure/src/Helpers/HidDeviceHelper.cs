@@ -29,10 +29,10 @@ namespace Alnoto.Infrastructure.Helpers
             foreach (var parameter in parameters)
             {
                 // 解包并转换参数
-                short vendorId = (short)parameter[0];
-                // Every entry is narrowed to a signed 16-bit value, so anything above 32767 wraps
-                // to a negative number before it is passed on and compared.
-                short productId = (short)parameter[1];
+                int vendorId = parameter[0];
+                // The ids stay int for the enumeration; the other entries are narrowed to signed
+                // 16-bit values, the type of the capabilities they are compared with.
+                int productId = parameter[1];
                 short usagePage = (short)parameter[2];
                 short usage = (short)parameter[3];
                 short numberInputValueCaps = (short)parameter[4];

@@ -282,7 +282,7 @@ namespace Alnoto.Infrastructure.Helpers
                             byte[] keycodeArr = new byte[0xFF];
                             keycodeArr[0] = key;
                             keycodeArr[1] = modifier;
-                            return (FUNC_CONSUMER_KEYS, keycodeArr, 0x02);
+                            return (FUNC_KEYBOARD_CODE, keycodeArr, 0x02);
                         }
                     case 0x0F: // 关闭按键
                         return (FUNC_OFF, new byte[0xFF], 0);

@@ -1313,7 +1313,8 @@ namespace Alnoto.Infrastructure.Manager
         public async Task<bool> WriteDeviceTurboAsync(bool[] manualTurbo, bool[] autoTurbo, int turboSpeed)
         {
             // Turns each bool into 1 or 0 and copies the bytes into unmanaged memory, because the
-            // struct passed to writeDeviceTurboData refers to its lists by pointer and length.
+            // struct passed to writeDeviceTurboData refers to its lists by pointer and length; both
+            // buffers are freed once that call has built the packet.
             var manualBytes = new byte[manualTurbo.Length];
             for (var index = 0; index < manualTurbo.Length; index++)
                 manualBytes[index] = (byte)(manualTurbo[index] ? 1 : 0);
@@ -1341,6 +1342,8 @@ namespace Alnoto.Infrastructure.Manager
 
             var seqSource = CreateTaskCompletionSource(GamepadFuncKind.WriteTurbo);
             var deviceData = GamepadInterop.writeDeviceTurboData(dataStruct);
+            Marshal.FreeHGlobal(manualTurboPtr);
+            Marshal.FreeHGlobal(autoPtr);
             var result = await GetResultAsync(deviceData, seqSource, 10);
             return (bool)result;
         }

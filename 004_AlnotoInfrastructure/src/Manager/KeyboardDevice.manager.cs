@@ -29,6 +29,8 @@ namespace Alnoto.Infrastructure.Manager {
         }
 
         public bool Initialize(IntPtr hWindowWnd, string deviceId) {
+            // A handle and callback left by an earlier Initialize are closed and freed first.
+            this.Dispose();
             // The same delegate instance is both kept alive by the GCHandle and passed to
             // OpenDevice, so the driver's callback stays valid while this object lives.
             var fn = new KeyboardNotify(this.OnNotify);
@@ -236,13 +238,16 @@ namespace Alnoto.Infrastructure.Manager {
         }
 
         public void Dispose() {
-            // CloseDevice runs only for an opened handle; _device is not reset afterwards.
+            // CloseDevice runs only for an opened handle; _device is reset afterwards, so a second
+            // Dispose or a later call sees no device.
             if (this._device != IntPtr.Zero) {
                 KeyboardInterop.CloseDevice(this._device);
+                this._device = IntPtr.Zero;
             }
 
-            // Skipped when Initialize never ran.
+            // Skipped when Initialize never ran or the handle was already freed.
             this._notify?.Free();
+            this._notify = null;
         }
     }
 }

@@ -90,12 +90,11 @@ namespace Alnoto.Infrastructure.Manager
         {
             var taskSource = new TaskCompletionSource<string>();
 
-            while (ResultTaskCollection.ContainsKey(commandText))
+            while (!ResultTaskCollection.TryAdd(commandText, taskSource))
             {
                 await Task.Delay(TimeSpan.FromSeconds(0.5));
             }
 
-            ResultTaskCollection.TryAdd(commandText, taskSource);
             return taskSource;
         }
 
@@ -128,9 +127,11 @@ namespace Alnoto.Infrastructure.Manager
             }
 
             MouseInterop.InvokedCallback callback = OnInvokedResultReceived;
+            var previousHandle = _invokedHandle;
             _invokedHandle = GCHandle.Alloc(callback);
 
             var initResult = MouseInterop.SetReceivedCallbackJson(callback);
+            previousHandle?.Free();
 
             return initResult == 0;
         }
@@ -565,7 +566,7 @@ namespace Alnoto.Infrastructure.Manager
                     break;
             }
 
-            var taskSource = await CreateTaskCompletionSource("set_vendor_defined");
+            var taskSource = await CreateTaskCompletionSource("set_keymap");
             var cmdDataHex = $"10{mi:X2}77{loop}";
             var byteCommand = NumberHelper.HexStringToByteArray(cmdDataHex);
 
@@ -573,11 +574,11 @@ namespace Alnoto.Infrastructure.Manager
             await Task.Delay(500);
             if (result != 0)
             {
-                ResultTaskCollection.TryRemove("set_vendor_defined", out _);
+                ResultTaskCollection.TryRemove("set_keymap", out _);
                 taskSource.SetException(new DeviceException(result));
             }
 
-            if (await CheckTaskTimeoutAsync(taskSource, "set_vendor_defined"))
+            if (await CheckTaskTimeoutAsync(taskSource, "set_keymap"))
             {
                 return null;
             }
@@ -825,6 +826,11 @@ namespace Alnoto.Infrastructure.Manager
                 taskSource.SetException(new DeviceException(result));
             }
 
+            if (await CheckTaskTimeoutAsync(taskSource, "set_macro"))
+            {
+                return null;
+            }
+
             return await taskSource.Task;
         }
 
@@ -913,6 +919,7 @@ namespace Alnoto.Infrastructure.Manager
             if (!hidDevice.Write(writeBuffer))
             {
                 InvokedResultReceived -= invokedHandler;
+                tcs.TrySetCanceled();
                 return null;
             }
 
@@ -922,6 +929,8 @@ namespace Alnoto.Infrastructure.Manager
 
             if (result != tcs.Task)
             {
+                // 结束等待，使读取回调不再重新挂起
+                tcs.TrySetCanceled();
                 return null;
             }
 
@@ -1210,7 +1219,7 @@ namespace Alnoto.Infrastructure.Manager
                     foreach (var kvp in deviceMap)
                     {
                         var path = kvp.Key.ToUpperInvariant();
-                        if ((path.Contains(pidStr) || path.Contains(vidStr)))
+                        if ((path.Contains(pidStr) && path.Contains(vidStr)))
                         {
                             if (_xviLib.OpenDevice(kvp.Key))
                             {
@@ -1219,6 +1228,7 @@ namespace Alnoto.Infrastructure.Manager
                             }
                         }
                     }
+                    _xviMonitor.StopMonitor();
                     return false;
                 });
             }
@@ -1743,7 +1753,9 @@ namespace Alnoto.Infrastructure.Manager
         {
             if (_invokedHandle != null)
             {
+                MouseInterop.UnsetReceiveCallbackJson();
                 _invokedHandle.Value.Free();
+                _invokedHandle = null;
             }
 
             UninitializeXvi();

@@ -133,7 +133,7 @@ public class XviMouseInterop
         /// <returns>A string representation of the firmware version</returns>
         public override string ToString()
         {
-            return $"V{B1}.{B2}.{B3}.{B4}";
+            return $"V{B4}.{B3}.{B2}.{B1}";
         }
     }
 

@@ -46,6 +46,7 @@ public class XviDataMapperTests
     [InlineData(new byte[] { 0x08, 0x00, 0x04, 0x00, 0x00 }, XviDataMapper.FUNC_DPI, XviDataMapper.DPI_CYCLE_UP, 1)]
     [InlineData(new byte[] { 0x04, 0x01, 0x00, 0x00, 0x00 }, XviDataMapper.FUNC_XCLICK, 0x01, 5)]
     [InlineData(new byte[] { 0x0F, 0x00, 0x00 }, XviDataMapper.FUNC_OFF, 0x00, 0)]
+    [InlineData(new byte[] { 0x02, 0x02, 0x04 }, XviDataMapper.FUNC_KEYBOARD_CODE, 0x04, 2)]
     public void ConvertItonCodeToXviButton_maps_each_kind(byte[] iton, byte func, byte first, byte mask)
     {
         var result = XviDataMapper.ConvertItonCodeToXviButton(iton)!.Value;
