@@ -153,18 +153,28 @@ namespace Alnoto.ViewModels.Gamepads
 
             if (currentGamepadConfig.MacroM2 != Guid.Empty)
                 MacroM2 = Mapper.Map<Macro, MacroModel>(MacroStorageService.Get(currentGamepadConfig.MacroM2));
+            else
+                MacroM2 = null;
 
             if (currentGamepadConfig.MacroM3 != Guid.Empty)
                 MacroM3 = Mapper.Map<Macro, MacroModel>(MacroStorageService.Get(currentGamepadConfig.MacroM3));
+            else
+                MacroM3 = null;
 
             if (currentGamepadConfig.MacroM4 != Guid.Empty)
                 MacroM4 = Mapper.Map<Macro, MacroModel>(MacroStorageService.Get(currentGamepadConfig.MacroM4));
+            else
+                MacroM4 = null;
 
             if (currentGamepadConfig.MacroML != Guid.Empty)
                 MacroML = Mapper.Map<Macro, MacroModel>(MacroStorageService.Get(currentGamepadConfig.MacroML));
+            else
+                MacroML = null;
 
             if (currentGamepadConfig.MacroMR != Guid.Empty)
                 MacroMR = Mapper.Map<Macro, MacroModel>(MacroStorageService.Get(currentGamepadConfig.MacroMR));
+            else
+                MacroMR = null;
 
             // RockerAdvanced decides later whether the P3 and P4 curve points are sent at all.
             // RockerMiddle and RockerEdge become the dead zone fields of every normal stick
@@ -437,10 +447,10 @@ namespace Alnoto.ViewModels.Gamepads
                         keyList[i] = (byte)(GamepadKeyStart == GamepadKeyType.Start ? GamepadKeyType.Disabled : GamepadKeyStart);
                         continue;
                     case GamepadKeyType.Minus:
-                        keyList[i] = (byte)(GamepadKeyMinus == GamepadKeyType.Minus ? GamepadKeyType.Disabled : GamepadKeyType.Select);
+                        keyList[i] = (byte)(GamepadKeyMinus == GamepadKeyType.Minus ? GamepadKeyType.Disabled : GamepadKeyMinus);
                         continue;
                     case GamepadKeyType.Plus:
-                        keyList[i] = (byte)(GamepadKeyPlus == GamepadKeyType.Plus ? GamepadKeyType.Disabled : GamepadKeyType.Start);
+                        keyList[i] = (byte)(GamepadKeyPlus == GamepadKeyType.Plus ? GamepadKeyType.Disabled : GamepadKeyPlus);
                         continue;
                     // A paddle in Disabled, Macro or Mapping mode sends its mapped key. Function
                     // mode sends 0 explicitly. Any other mode also ends as 0, because continue

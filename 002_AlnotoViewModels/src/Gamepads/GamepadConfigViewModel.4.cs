@@ -217,8 +217,7 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
             return Task.CompletedTask;
         }
 
-        // An empty id clears MacroM1 only; for M2 to MR an empty id leaves the property holding
-        // whatever it had before.
+        // An empty id clears the slot's macro property, so no macro of an earlier profile stays.
         if (gamepadConfig.MacroM1 != Guid.Empty)
         {
             var macro = MacroStorageService.Get(gamepadConfig.MacroM1);
@@ -234,11 +233,19 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
             var macro = MacroStorageService.Get(gamepadConfig.MacroM2);
             MacroM2 = Mapper.Map<Storage.Domain.Macros.Macro, MacroModel>(macro);
         }
+        else
+        {
+            MacroM2 = null;
+        }
 
         if (gamepadConfig.MacroM3 != Guid.Empty)
         {
             var macro = MacroStorageService.Get(gamepadConfig.MacroM3);
             MacroM3 = Mapper.Map<Storage.Domain.Macros.Macro, MacroModel>(macro);
+        }
+        else
+        {
+            MacroM3 = null;
         }
 
         if (gamepadConfig.MacroM4 != Guid.Empty)
@@ -246,17 +253,29 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
             var macro = MacroStorageService.Get(gamepadConfig.MacroM4);
             MacroM4 = Mapper.Map<Storage.Domain.Macros.Macro, MacroModel>(macro);
         }
+        else
+        {
+            MacroM4 = null;
+        }
 
         if (gamepadConfig.MacroML != Guid.Empty)
         {
             var macro = MacroStorageService.Get(gamepadConfig.MacroML);
             MacroML = Mapper.Map<Storage.Domain.Macros.Macro, MacroModel>(macro);
         }
+        else
+        {
+            MacroML = null;
+        }
 
         if (gamepadConfig.MacroMR != Guid.Empty)
         {
             var macro = MacroStorageService.Get(gamepadConfig.MacroMR);
             MacroMR = Mapper.Map<Storage.Domain.Macros.Macro, MacroModel>(macro);
+        }
+        else
+        {
+            MacroMR = null;
         }
 
         return Task.CompletedTask;
@@ -312,7 +331,8 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
     /// <summary>
     /// Returns the ids of the gamepad config rows it deleted. It returns an empty list and changes
     /// nothing when there is no current profile or when it is the only profile, since another must
-    /// exist to switch to.
+    /// exist to switch to. When a step fails and the profile stays, its deleted rows are stored
+    /// again and the exception reaches the caller.
     /// </summary>
     private async Task<List<Guid>> RemoveCurrentConfigAsync()
     {
@@ -338,6 +358,7 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
         // Ids are added as rows are deleted, so after a failure the list still holds those removed
         // before the error.
         var deviceIdList = new List<Guid>();
+        var removedGamepadConfigs = new List<Storage.Domain.Configs.GamepadConfig>();
         // The flag stays true for the whole operation and is cleared in the finally block whatever
         // the outcome.
         _isNavigating = true;
@@ -355,6 +376,7 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
             {
                 deviceIdList.Add(entity.Id);
                 GamepadConfigStorageService.Remove(entity.Id);
+                removedGamepadConfigs.Add(entity);
             }
 
             // Storage is removed before the collection; the catch block treats a missing
@@ -386,7 +408,7 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
             ConfigStorageService.Update(Mapper.Map<Shared.Models.Configs.ConfigModel, Storage.Domain.Configs.Config>(newConfig));
             CurrentConfig = newConfig;
 
-            // If applying throws, the catch below handles it like any earlier failure.
+            // If applying throws, the catch below keeps the removal, which stands by then.
             await ApplyCurrentConfigAsync();
         }
         catch (Exception)
@@ -394,9 +416,9 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
             // Rolling back UI if DB operation failed
             if (!ConfigCollection.Contains(configToRemove))
             {
-                // Exceptions are not rethrown. Nothing is rolled back when the failure came before
-                // the collection removal, for example in the hardware reset, so the selection and
-                // CurrentConfig stay as they were.
+                // Nothing is rolled back here when the failure came before the collection
+                // removal, for example in the hardware reset, so the selection and CurrentConfig
+                // stay as they were.
                 if (ConfigStorageService.Exists(c => c.Id == configToRemove.Id))
                 {
                     // The profile record still exists, so it is put back, selected and made
@@ -411,12 +433,19 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
                 else
                 {
                     // The record is gone, so the removal stands and newConfig is kept as the
-                    // selected, current profile.
+                    // selected, current profile; the deleted ids are returned as on success.
                     newConfig.IsSelected = true;
                     ConfigStorageService.Update(Mapper.Map<Shared.Models.Configs.ConfigModel, Storage.Domain.Configs.Config>(newConfig));
                     CurrentConfig = newConfig;
+                    return deviceIdList;
                 }
             }
+
+            // The profile stays, so its deleted gamepad rows are stored again and the caller
+            // learns that the removal failed.
+            foreach (var entity in removedGamepadConfigs)
+                GamepadConfigStorageService.Create(entity);
+            throw;
         }
         finally
         {

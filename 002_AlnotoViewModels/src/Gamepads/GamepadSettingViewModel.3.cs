@@ -412,8 +412,9 @@ namespace Alnoto.ViewModels.Gamepads
             }
             catch (Exception ex)
             {
-                // Any failure ends the command without updating the local config. The finally
-                // block still hides the loading indicator.
+                // Any failure ends the command without updating the local config, and the user is
+                // told. The finally block still hides the loading indicator.
+                await ModalService.InfoAsync(LanguageService.L("L.Device.NotConnected"), $"{LanguageService.L("L.Device.NotConnected.Tip")}");
                 return;
             }
             finally
@@ -589,8 +590,9 @@ namespace Alnoto.ViewModels.Gamepads
             }
             catch (Exception)
             {
-                // A failure at any step skips UpdateGamepadConfig. Bytes or rocker values already
-                // written to the device stay on the device.
+                // A failure at any step skips UpdateGamepadConfig, and the user is told. Bytes or
+                // rocker values already written to the device stay on the device.
+                await ModalService.InfoAsync(LanguageService.L("L.Device.NotConnected"), $"{LanguageService.L("L.Device.NotConnected.Tip")}");
                 return;
             }
             finally
@@ -665,7 +667,9 @@ namespace Alnoto.ViewModels.Gamepads
             }
             catch (Exception ex)
             {
-                // Any exception ends the command without updating the local config.
+                // Any exception ends the command without updating the local config, and the user
+                // is told.
+                await ModalService.InfoAsync(LanguageService.L("L.Device.NotConnected"), $"{LanguageService.L("L.Device.NotConnected.Tip")}");
                 return;
             }
             finally

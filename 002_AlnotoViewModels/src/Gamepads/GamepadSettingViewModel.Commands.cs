@@ -35,9 +35,10 @@ namespace Alnoto.ViewModels.Gamepads
         [RelayCommand]
         private async Task SaveGamepadKeyAsync()
         {
-            // The outer catch swallows every exception, including the InvalidOperationException
-            // from configId!.Value when no config is selected. The finally block always sends
-            // StopLoadingMessage, on both the early return and the exception path.
+            // The outer catch shows a notice for every exception, including the
+            // InvalidOperationException from configId!.Value when no config is selected. The
+            // finally block always sends StopLoadingMessage, on both the early return and the
+            // exception path.
             try
             {
                 // Each M key set to the Macro function is reset to its own key type before
@@ -288,7 +289,8 @@ namespace Alnoto.ViewModels.Gamepads
                     {
                         // Both the device and the cache are empty here, so the write array cannot
                         // be built. The stored record keeps NeedHardwareSync = true from the
-                        // earlier Update, and the database reload is skipped.
+                        // earlier Update, the database reload is skipped and the user is told.
+                        await ModalService.InfoAsync(LanguageService.L("L.Device.NotConnected"), $"{LanguageService.L("L.Device.NotConnected.Tip")}");
                         return; // 只保存到本地
                     }
                     // 有缓存数据就使用缓存数据继续写入设备
@@ -316,6 +318,14 @@ namespace Alnoto.ViewModels.Gamepads
                                     break;
                                 }
                             }
+                        }
+                        // A cache that differs from the device's report is replaced by it, so the
+                        // write array below follows the device's own layout.
+                        if (!isConsistent)
+                        {
+                            BeforeKeyCollection.Clear();
+                            foreach (var key in deviceKeys)
+                                BeforeKeyCollection.Add(key);
                         }
                     }
                     else
@@ -591,11 +601,13 @@ namespace Alnoto.ViewModels.Gamepads
             }
             catch (Exception)
             {
+                // The save ended before the device was fully written; the user is told.
+                await ModalService.InfoAsync(LanguageService.L("L.Device.NotConnected"), $"{LanguageService.L("L.Device.NotConnected.Tip")}");
             }
             finally
             {
                 // StopLoadingMessage is sent on every exit path, including the early return and
-                // any swallowed exception.
+                // any exception.
                 Messenger.Send(new StopLoadingMessage());
             }
         }
