@@ -1,7 +1,7 @@
 /*
  * The sign-in dialog ("LoginView"): signs in with the account's address and password through
  * IProfileApiService.LoginUserAsync. On success it puts the returned token on the program's one
- * RestClient (RemoveToken, then AddToken, so a second sign-in does not send two headers), sets
+ * RestClient (AddToken replaces the token of an earlier sign-in), sets
  * Application.Current.Properties["LoggedIn"] and closes with ButtonResult.Yes; a refused sign-in
  * shows the reply's message and leaves LoggedIn as it was.
  */
@@ -42,7 +42,6 @@ public partial class LoginViewModel(IProfileApiService profileApiService, ILangu
             return;
         }
 
-        profileApiService.RemoveToken();
         profileApiService.AddToken(result.Data.Token);
         Application.Current.Properties["LoggedIn"] = true;
         RequestClose.Invoke(ButtonResult.Yes);
