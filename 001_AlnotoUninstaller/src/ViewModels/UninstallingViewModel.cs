@@ -182,13 +182,13 @@ namespace Alnoto.Uninstaller.ViewModels
                 return;
             }
 
-            var entries = Directory.GetFiles(directoryPath);
+            var files = Directory.GetFiles(directoryPath);
 
-            foreach (var t in entries)
+            foreach (var file in files)
             {
                 try
                 {
-                    File.Delete(t);
+                    File.Delete(file);
                 }
                 catch (Exception)
                 {
