@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Alnoto.HttpApi.Contracts.Configs;
 using Alnoto.HttpApi.Contracts.Core;
 
 namespace Alnoto.HttpApi.Contracts.Configs;

@@ -14,5 +14,5 @@ public class ResultDto<T>
     public string Message { get; set; } = null!;
     
     [JsonProperty("data")]
-    public T Data { get; set; } = default(T)!;
+    public T Data { get; set; } = default!;
 }

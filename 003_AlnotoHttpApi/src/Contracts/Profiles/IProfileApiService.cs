@@ -4,7 +4,6 @@
  */
 using System.Threading.Tasks;
 using Alnoto.HttpApi.Contracts.Core;
-using Alnoto.HttpApi.Contracts.Profiles;
 
 namespace Alnoto.HttpApi.Contracts.Profiles;
 

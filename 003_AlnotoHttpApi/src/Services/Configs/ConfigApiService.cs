@@ -5,8 +5,10 @@
  * on a failed or unparsable response, so callers check it before reading Code or Data.
  */
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Alnoto.HttpApi.Contracts.Configs;
+using Alnoto.HttpApi.Contracts.Core;
 using RestSharp;
 
 namespace Alnoto.HttpApi.Services.Configs;
@@ -21,40 +23,40 @@ public class ConfigApiService : IConfigApiService
         RestClient = restClient;
     }
 
-    public async Task<Contracts.Core.ResultDto<UserConfigDto>> UploadUserConfigAsync(UploadUserConfigInput input)
+    public async Task<ResultDto<UserConfigDto>> UploadUserConfigAsync(UploadUserConfigInput input)
     {
         var request = new RestRequest("/user-custom-configs", Method.Post)
             .AddJsonBody(input);
         
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Configs.UserConfigDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<UserConfigDto>>(request);
         return response.Data;
     }
     
     /// <summary>
     /// No filter or paging parameters are sent.
     /// </summary>
-    public async Task<Contracts.Core.ResultDto<System.Collections.Generic.List<UserConfigDto>>> GetUserConfigsAsync()
+    public async Task<ResultDto<List<UserConfigDto>>> GetUserConfigsAsync()
     {
         var request = new RestRequest("/user-custom-configs", Method.Get);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<System.Collections.Generic.List<Contracts.Configs.UserConfigDto>>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<List<UserConfigDto>>>(request);
         return response.Data;
     }
     
-    public async Task<Contracts.Core.ResultDto<object>> RemoveUserConfigAsync(RemoveUserConfigInput input)
+    public async Task<ResultDto<object>> RemoveUserConfigAsync(RemoveUserConfigInput input)
     {
         // The DELETE carries a JSON body holding only config_uuid.
         var request = new RestRequest("user-config/delete", Method.Delete)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<object>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<object>>(request);
         return response.Data;
     }
 
-    public async Task<Contracts.Core.ResultDto<DeviceConfigDto>> UploadDeviceConfigAsync(UploadDeviceConfigInput input)
+    public async Task<ResultDto<DeviceConfigDto>> UploadDeviceConfigAsync(UploadDeviceConfigInput input)
     {
         var request = new RestRequest("/device-custom-configs", Method.Post)
             .AddJsonBody(input);
         
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Configs.DeviceConfigDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<DeviceConfigDto>>(request);
         return response.Data;
     }
     
@@ -64,7 +66,7 @@ public class ConfigApiService : IConfigApiService
     /// <param name="configUuid">配置UUID（可选）</param>
     /// <param name="deviceUuid">设备UUID（可选）</param>
     /// <returns>设备配置列表</returns>
-    public async Task<Contracts.Core.ResultDto<System.Collections.Generic.List<DeviceConfigDto>>> GetDeviceConfigsAsync(Guid? configUuid = default(Guid?), string deviceUuid = null)
+    public async Task<ResultDto<List<DeviceConfigDto>>> GetDeviceConfigsAsync(Guid? configUuid = null, string deviceUuid = null)
     {
         var request = new RestRequest("/device-custom-configs", Method.Get);
         
@@ -82,18 +84,18 @@ public class ConfigApiService : IConfigApiService
             request.AddQueryParameter("device_uuid", deviceUuid);
         }
         
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<System.Collections.Generic.List<Contracts.Configs.DeviceConfigDto>>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<List<DeviceConfigDto>>>(request);
 
         return response.Data;
     }
 
-    public async Task<Contracts.Core.ResultDto<object>> RemoveDeviceConfigAsync(RemoveDeviceConfigInput input)
+    public async Task<ResultDto<object>> RemoveDeviceConfigAsync(RemoveDeviceConfigInput input)
     {
         // Device removal goes out as a PUT to the delete path, with device_config_uuid in the JSON
         // body.
         var request = new RestRequest("device-config/delete", Method.Put)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<object>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<object>>(request);
         return response.Data;
     }
 }

@@ -8,6 +8,7 @@
  */
 using System;
 using System.Threading.Tasks;
+using Alnoto.HttpApi.Contracts.Core;
 using Alnoto.HttpApi.Contracts.Profiles;
 using Newtonsoft.Json;
 using RestSharp;
@@ -27,7 +28,7 @@ public class ProfileApiService : IProfileApiService
     /// <summary>
     /// 统一处理RestSharp响应，解析Content中的JSON数据
     /// </summary>
-    private static Contracts.Core.ResultDto<T> ParseResponse<T>(RestResponse<Contracts.Core.ResultDto<T>> response)
+    private static ResultDto<T> ParseResponse<T>(RestResponse<ResultDto<T>> response)
     {
         // A 2xx status uses the envelope RestSharp already deserialized.
         if (response.IsSuccessStatusCode)
@@ -46,7 +47,7 @@ public class ProfileApiService : IProfileApiService
         // envelope, such as a gateway's error page, yields null like a failure with no body.
         try
         {
-            return JsonConvert.DeserializeObject<Contracts.Core.ResultDto<T>>(response.Content);
+            return JsonConvert.DeserializeObject<ResultDto<T>>(response.Content);
         }
         catch (JsonException)
         {
@@ -54,51 +55,51 @@ public class ProfileApiService : IProfileApiService
         }
     }
         
-    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.VerificationCodeDto>> GetVerificationCodeAsync(GetVerificationCodeInput input)
+    public async Task<ResultDto<VerificationCodeDto>> GetVerificationCodeAsync(GetVerificationCodeInput input)
     {
         var request = new RestRequest("users/send-code", Method.Post)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.VerificationCodeDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<VerificationCodeDto>>(request);
         return ParseResponse(response);
     }
         
-    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.CheckVerificationCodeDto>> CheckVerificationCodeAsync(CheckVerificationCodeInput input)
+    public async Task<ResultDto<CheckVerificationCodeDto>> CheckVerificationCodeAsync(CheckVerificationCodeInput input)
     {
         var request = new RestRequest("users/check-code", Method.Post)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.CheckVerificationCodeDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<CheckVerificationCodeDto>>(request);
         return ParseResponse(response);
     }
         
-    public async Task<Contracts.Core.ResultDto<string>> CreateUserAsync(CreateUserInput input)
+    public async Task<ResultDto<string>> CreateUserAsync(CreateUserInput input)
     {
         var request = new RestRequest("users/register", Method.Post)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<string>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<string>>(request);
         return ParseResponse(response);
     }
         
-    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.LoginUserDto>> LoginUserAsync(LoginUserInput input)
+    public async Task<ResultDto<LoginUserDto>> LoginUserAsync(LoginUserInput input)
     {
         var request = new RestRequest("users/login", Method.Post)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.LoginUserDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<LoginUserDto>>(request);
         return ParseResponse(response);
     }
         
-    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.UserInfoDto>> GetUserInfoAsync()
+    public async Task<ResultDto<UserInfoDto>> GetUserInfoAsync()
     {
         var request = new RestRequest("/user/info", Method.Get);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.UserInfoDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<UserInfoDto>>(request);
         // Returns Data directly, without the ParseResponse fallback for error bodies.
         return response.Data;
     }
         
-    public async Task<Contracts.Core.ResultDto<Contracts.Profiles.CreateFeedbackDto>> CreateFeedbackAsync(CreateFeedbackInput input)
+    public async Task<ResultDto<CreateFeedbackDto>> CreateFeedbackAsync(CreateFeedbackInput input)
     {
         var request = new RestRequest("feedbacks", Method.Post)
             .AddJsonBody(input);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Profiles.CreateFeedbackDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<CreateFeedbackDto>>(request);
         return response.Data;
     }
 

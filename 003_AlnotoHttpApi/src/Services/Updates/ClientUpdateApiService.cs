@@ -5,6 +5,7 @@
  */
 using System;
 using System.Threading.Tasks;
+using Alnoto.HttpApi.Contracts.Core;
 using Alnoto.HttpApi.Contracts.Updates;
 using RestSharp;
 
@@ -20,10 +21,10 @@ public class ClientUpdateApiService : IClientUpdateApiService
         RestClient = restClient;
     }
 
-    public async Task<Contracts.Core.ResultDto<Contracts.Updates.PackageInfoDto>> GetLatestVersionAsync()
+    public async Task<ResultDto<PackageInfoDto>> GetLatestVersionAsync()
     {
         var request = new RestRequest("/software/latest", Method.Get);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Updates.PackageInfoDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<PackageInfoDto>>(request);
         return response.Data;
     }
     
@@ -34,7 +35,7 @@ public class ClientUpdateApiService : IClientUpdateApiService
     public async Task<bool> CheckNetworkAvailableAsync()
     {
         var request = new RestRequest("/software/latest", Method.Get);
-        var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Updates.PackageInfoDto>>(request);
+        var response = await RestClient.ExecuteAsync<ResultDto<PackageInfoDto>>(request);
         // True only when the transport completed and the status is 2xx; an unreachable host or a
         // server error gives false rather than an exception.
         return response.ResponseStatus != ResponseStatus.Error && response.IsSuccessStatusCode;

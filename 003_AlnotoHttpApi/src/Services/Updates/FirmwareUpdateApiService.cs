@@ -3,6 +3,7 @@
  * service, and returns the parsed envelope with the product and firmware details.
  */
 using System.Threading.Tasks;
+using Alnoto.HttpApi.Contracts.Core;
 using Alnoto.HttpApi.Contracts.Updates;
 using RestSharp;
 
@@ -27,7 +28,7 @@ namespace Alnoto.HttpApi.Services.Updates
         /// <param name="brand">产品品牌</param>
         /// <param name="productName">产品名称</param>
         /// <returns>固件更新信息</returns>
-        public async Task<Contracts.Core.ResultDto<Contracts.Updates.FirmwareUpdateDto>> GetLatestVersionAsync(int productType, string brand, string productName)
+        public async Task<ResultDto<FirmwareUpdateDto>> GetLatestVersionAsync(int productType, string brand, string productName)
         {
             // On a GET these parameters go into the query string, e.g. type 3, brand "A" and name
             // "B" give /firmware/by-product-info?brand=A&product_name=B&product_type=3.
@@ -36,7 +37,7 @@ namespace Alnoto.HttpApi.Services.Updates
                 .AddParameter("product_name", productName)
                 .AddParameter("product_type", productType);
             
-            var response = await RestClient.ExecuteAsync<Contracts.Core.ResultDto<Contracts.Updates.FirmwareUpdateDto>>(request);
+            var response = await RestClient.ExecuteAsync<ResultDto<FirmwareUpdateDto>>(request);
             // Null when the request fails or the body cannot be deserialized, so callers check
             // before reading Code.
             return response.Data;
