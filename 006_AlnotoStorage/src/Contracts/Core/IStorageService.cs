@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using Alnoto.Storage.Domain;
 
 namespace Alnoto.Storage.Contracts.Core
 {
@@ -15,7 +16,7 @@ namespace Alnoto.Storage.Contracts.Core
     /// explicit id. Delete by id and Remove share the same declared result, while Delete by
     /// predicate and Clear return a count, so 0 means nothing was removed.
     /// </summary>
-    public interface IStorageService<TEntity> where TEntity : Alnoto.Storage.Domain.Entity
+    public interface IStorageService<TEntity> where TEntity : Entity
     {
         /// <summary>
         /// 根据主键获取一条记录

@@ -20,7 +20,7 @@ namespace Alnoto.Storage.Domain.Configs
         /// <summary>
         /// 设备ID同步
         /// </summary>
-        public Nullable<Guid> CloudDeviceConfigId { get; set; }
+        public Guid? CloudDeviceConfigId { get; set; }
         /// <summary>
         /// A
         /// </summary>
