@@ -485,7 +485,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
         // 亮度：硬件 0-255，UI 0-100
         var brightness = Convert.ToInt32(lampLightValue?.lampLight0.brightness);
         // 呼吸速度：硬件 0-2048，UI 0-100；0表示关闭呼吸
-        var breathSpeedRaw = (int)(lampLightValue?.lampLight0.breathSpeed ?? 0);
+        var breathSpeedRaw = lampLightValue?.lampLight0.breathSpeed ?? 0;
         // Hardware speed is scaled to a 0 to 100 range and rounded up. Raw 1024 gives 50, and raw
         // 1 gives 0.05, which rounds up to 1, so any nonzero speed stays visibly nonzero. Raw 0 is
         // handled separately and stays 0.
@@ -545,8 +545,8 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
 
             // Assigned only when the custom block was read; otherwise LightModeIndex and
             // LightBrightness keep whatever the view model held before.
-            vm.LightModeIndex = (int)savedLightMode;
-            vm.LightBrightness = (int)savedBrightness;
+            vm.LightModeIndex = savedLightMode;
+            vm.LightBrightness = savedBrightness;
         }
     }
 
@@ -706,13 +706,13 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
     private static void LoadF1Sensor(ISensorAware vm, byte[] data)
     {
         // Byte 5 packs two nibbles, the map type and the trigger key type, for example 0x21.
-        var propA = data[5];
+        var mapAndTriggerType = data[5];
 
         // 映射类型 (低4位)
-        var mapType = propA & 0x0F;
+        var mapType = mapAndTriggerType & 0x0F;
 
         // 触发键类型 (高4位)
-        var keyType = (propA >> 4) & 0x0F;
+        var keyType = (mapAndTriggerType >> 4) & 0x0F;
 
         // Any nonzero map type turns the gyro on: 0x21 gives map type 1, so it is open, while 0x20
         // gives 0 and it is closed.
@@ -734,11 +734,11 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
         vm.SensorTriggerKey = data[6];
 
         // X/Y灵敏度 (1-10)
-        var propD = data[14];
+        var sensitivityXY = data[14];
         // Each nibble is clamped into 1 to 10: 0x3A gives X 10 and Y 3, a nibble of 0 becomes 1,
         // and 11 to 15 become 10.
-        var sensitivityX = Math.Max(1, Math.Min(10, propD & 0x0F));
-        var sensitivityY = Math.Max(1, Math.Min(10, (propD >> 4) & 0x0F));
+        var sensitivityX = Math.Max(1, Math.Min(10, sensitivityXY & 0x0F));
+        var sensitivityY = Math.Max(1, Math.Min(10, (sensitivityXY >> 4) & 0x0F));
         vm.SensorSensitivityX = sensitivityX;
         vm.SensorSensitivityY = sensitivityY;
 
@@ -1010,7 +1010,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
             // the device lacks reports 0. Otherwise an unsupported key, or one with no device
             // info, keeps its own value, as does a mapped key of 0. Only a supported key with a
             // nonzero mapping returns that mapping.
-            return (Infrastructure.Attributes.Gamepads.GamepadKeyType)0; // 返回 0 表示宏
+            return Infrastructure.Attributes.Gamepads.GamepadKeyType.Default; // 返回 0 表示宏
         }
 
         // 检查设备是否支持此M键
@@ -1030,7 +1030,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
             return key;
 
         // 如果映射值为默认值（无映射），保持原始键
-        if ((byte)mappedKey == 0)
+        if (mappedKey == Infrastructure.Attributes.Gamepads.GamepadKeyType.Default)
             return key;
 
         // 返回 ViewModel 中的映射值
