@@ -119,70 +119,70 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
                 {
                     // These keys fall through to an empty case, so even when the device reports
                     // them their CanTurbo and Turbo properties are never touched.
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Minus2:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Plus2:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L3:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R3:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super1:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super2:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super3:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super4:
+                    case GamepadKeyType.Minus2:
+                    case GamepadKeyType.Plus2:
+                    case GamepadKeyType.L3:
+                    case GamepadKeyType.R3:
+                    case GamepadKeyType.Super1:
+                    case GamepadKeyType.Super2:
+                    case GamepadKeyType.Super3:
+                    case GamepadKeyType.Super4:
                         // 这些键不处理连发
                         break;
                     // Any key type not listed in this switch is ignored silently, because there is
                     // no default branch.
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L2:
+                    case GamepadKeyType.L2:
                         vm.CanTurboLT = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R2:
+                    case GamepadKeyType.R2:
                         vm.CanTurboRT = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L1:
+                    case GamepadKeyType.L1:
                         vm.CanTurboLB = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R1:
+                    case GamepadKeyType.R1:
                         vm.CanTurboRB = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Up:
+                    case GamepadKeyType.Up:
                         vm.CanTurboUp = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Down:
+                    case GamepadKeyType.Down:
                         vm.CanTurboDown = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Left:
+                    case GamepadKeyType.Left:
                         vm.CanTurboLeft = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Right:
+                    case GamepadKeyType.Right:
                         vm.CanTurboRight = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.A:
+                    case GamepadKeyType.A:
                         vm.CanTurboA = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.B:
+                    case GamepadKeyType.B:
                         vm.CanTurboB = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.X:
+                    case GamepadKeyType.X:
                         vm.CanTurboX = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Y:
+                    case GamepadKeyType.Y:
                         vm.CanTurboY = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M1:
+                    case GamepadKeyType.M1:
                         vm.CanTurboM1 = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M2:
+                    case GamepadKeyType.M2:
                         vm.CanTurboM2 = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M3:
+                    case GamepadKeyType.M3:
                         vm.CanTurboM3 = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M4:
+                    case GamepadKeyType.M4:
                         vm.CanTurboM4 = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.ML:
+                    case GamepadKeyType.ML:
                         vm.CanTurboML = true;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.MR:
+                    case GamepadKeyType.MR:
                         vm.CanTurboMR = true;
                         break;
                 }
@@ -228,68 +228,68 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
                 // hardware state.
                 switch (item)
                 {
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Minus2:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Plus2:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L3:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R3:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super1:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super2:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super3:
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Super4:
+                    case GamepadKeyType.Minus2:
+                    case GamepadKeyType.Plus2:
+                    case GamepadKeyType.L3:
+                    case GamepadKeyType.R3:
+                    case GamepadKeyType.Super1:
+                    case GamepadKeyType.Super2:
+                    case GamepadKeyType.Super3:
+                    case GamepadKeyType.Super4:
                         // 这些键不处理连发
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L2:
+                    case GamepadKeyType.L2:
                         vm.TurboLT = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R2:
+                    case GamepadKeyType.R2:
                         vm.TurboRT = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.L1:
+                    case GamepadKeyType.L1:
                         vm.TurboLB = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.R1:
+                    case GamepadKeyType.R1:
                         vm.TurboRB = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Up:
+                    case GamepadKeyType.Up:
                         vm.TurboUp = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Down:
+                    case GamepadKeyType.Down:
                         vm.TurboDown = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Left:
+                    case GamepadKeyType.Left:
                         vm.TurboLeft = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Right:
+                    case GamepadKeyType.Right:
                         vm.TurboRight = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.A:
+                    case GamepadKeyType.A:
                         vm.TurboA = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.B:
+                    case GamepadKeyType.B:
                         vm.TurboB = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.X:
+                    case GamepadKeyType.X:
                         vm.TurboX = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.Y:
+                    case GamepadKeyType.Y:
                         vm.TurboY = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M1:
+                    case GamepadKeyType.M1:
                         vm.TurboM1 = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M2:
+                    case GamepadKeyType.M2:
                         vm.TurboM2 = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M3:
+                    case GamepadKeyType.M3:
                         vm.TurboM3 = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.M4:
+                    case GamepadKeyType.M4:
                         vm.TurboM4 = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.ML:
+                    case GamepadKeyType.ML:
                         vm.TurboML = turboType;
                         break;
-                    case Infrastructure.Attributes.Gamepads.GamepadKeyType.MR:
+                    case GamepadKeyType.MR:
                         vm.TurboMR = turboType;
                         break;
                 }
@@ -855,7 +855,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
     /// Elapsed times 100, 50 and 200 give trigger times 0, 100 and 150. An empty collection changes
     /// nothing.
     /// </summary>
-    public void CalculateTriggerTimes(System.Collections.ObjectModel.ObservableCollection<MacroActionModel> macroActions)
+    public void CalculateTriggerTimes(ObservableCollection<MacroActionModel> macroActions)
     {
         // The total starts at 0, so the first action always triggers at time 0.
         int currentTotalTime = 0;
@@ -904,7 +904,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
         }
 
         // 解析键盘映射
-        var list = keyChanges.Select(v => (Infrastructure.Attributes.Gamepads.GamepadKeyType)Enum.ToObject(typeof(Infrastructure.Attributes.Gamepads.GamepadKeyType), v)).ToList();
+        var list = keyChanges.Select(v => (GamepadKeyType)Enum.ToObject(typeof(GamepadKeyType), v)).ToList();
 
         // Each byte is converted with Enum.ToObject, which also accepts values with no named
         // member, so unknown codes are stored as bare numeric enum values.
@@ -922,7 +922,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
     /// mouse keys map to themselves. M keys go through GetMKeyMapping, and any key not listed is
     /// returned unchanged.
     /// </summary>
-    private Infrastructure.Attributes.Gamepads.GamepadKeyType GetMappedKeyFromViewModel(IKeyMapAware vm, Infrastructure.Attributes.Gamepads.GamepadKeyType key)
+    private GamepadKeyType GetMappedKeyFromViewModel(IKeyMapAware vm, GamepadKeyType key)
     {
         // Any exception thrown while reading the view model or the device list returns the input
         // key unchanged.
@@ -945,44 +945,44 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
             return key switch
             {
                 // A键映射
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.A => vm.GamepadKeyA,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.B => vm.GamepadKeyB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.X => vm.GamepadKeyX,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Y => vm.GamepadKeyY,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.L1 => vm.GamepadKeyLB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.R1 => vm.GamepadKeyRB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.L2 => vm.GamepadKeyLT,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.R2 => vm.GamepadKeyRT,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Up => vm.GamepadKeyUp,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Down => vm.GamepadKeyDown,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Left => vm.GamepadKeyLeft,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Right => vm.GamepadKeyRight,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.L3 => vm.GamepadKeyL3,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.R3 => vm.GamepadKeyR3,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Minus => vm.GamepadKeyMinus,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Plus => vm.GamepadKeyPlus,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Home => Infrastructure.Attributes.Gamepads.GamepadKeyType.Home,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Minus2 => vm.GamepadKeyMinus, // 底层库的Minus2还是Minus
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Plus2 => vm.GamepadKeyPlus, // 底层库的Plus2还是Plus
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.M1 => GetMKeyMapping(gamepadInfo, key, vm.FuncM1, vm.GamepadKeyM1),
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.M2 => GetMKeyMapping(gamepadInfo, key, vm.FuncM2, vm.GamepadKeyM2),
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.M3 => GetMKeyMapping(gamepadInfo, key, vm.FuncM3, vm.GamepadKeyM3),
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.M4 => GetMKeyMapping(gamepadInfo, key, vm.FuncM4, vm.GamepadKeyM4),
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.ML => GetMKeyMapping(gamepadInfo, key, vm.FuncML, vm.GamepadKeyML),
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MR => GetMKeyMapping(gamepadInfo, key, vm.FuncMR, vm.GamepadKeyMR),
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Super1 => Infrastructure.Attributes.Gamepads.GamepadKeyType.Super1,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Super2 => Infrastructure.Attributes.Gamepads.GamepadKeyType.Super2,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Super3 => Infrastructure.Attributes.Gamepads.GamepadKeyType.Super3,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Super4 => Infrastructure.Attributes.Gamepads.GamepadKeyType.Super4,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.Brightness => Infrastructure.Attributes.Gamepads.GamepadKeyType.Brightness,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.HotSwapMode => Infrastructure.Attributes.Gamepads.GamepadKeyType.HotSwapMode,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.CoreReset => Infrastructure.Attributes.Gamepads.GamepadKeyType.CoreReset,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MLB => Infrastructure.Attributes.Gamepads.GamepadKeyType.MLB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MRB => Infrastructure.Attributes.Gamepads.GamepadKeyType.MRB,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelUp => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelUp,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelDown => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelDown,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelLeft => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelLeft,
-                Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelRight => Infrastructure.Attributes.Gamepads.GamepadKeyType.MouseWheelRight,
+                GamepadKeyType.A => vm.GamepadKeyA,
+                GamepadKeyType.B => vm.GamepadKeyB,
+                GamepadKeyType.X => vm.GamepadKeyX,
+                GamepadKeyType.Y => vm.GamepadKeyY,
+                GamepadKeyType.L1 => vm.GamepadKeyLB,
+                GamepadKeyType.R1 => vm.GamepadKeyRB,
+                GamepadKeyType.L2 => vm.GamepadKeyLT,
+                GamepadKeyType.R2 => vm.GamepadKeyRT,
+                GamepadKeyType.Up => vm.GamepadKeyUp,
+                GamepadKeyType.Down => vm.GamepadKeyDown,
+                GamepadKeyType.Left => vm.GamepadKeyLeft,
+                GamepadKeyType.Right => vm.GamepadKeyRight,
+                GamepadKeyType.L3 => vm.GamepadKeyL3,
+                GamepadKeyType.R3 => vm.GamepadKeyR3,
+                GamepadKeyType.Minus => vm.GamepadKeyMinus,
+                GamepadKeyType.Plus => vm.GamepadKeyPlus,
+                GamepadKeyType.Home => GamepadKeyType.Home,
+                GamepadKeyType.Minus2 => vm.GamepadKeyMinus, // 底层库的Minus2还是Minus
+                GamepadKeyType.Plus2 => vm.GamepadKeyPlus, // 底层库的Plus2还是Plus
+                GamepadKeyType.M1 => GetMKeyMapping(gamepadInfo, key, vm.FuncM1, vm.GamepadKeyM1),
+                GamepadKeyType.M2 => GetMKeyMapping(gamepadInfo, key, vm.FuncM2, vm.GamepadKeyM2),
+                GamepadKeyType.M3 => GetMKeyMapping(gamepadInfo, key, vm.FuncM3, vm.GamepadKeyM3),
+                GamepadKeyType.M4 => GetMKeyMapping(gamepadInfo, key, vm.FuncM4, vm.GamepadKeyM4),
+                GamepadKeyType.ML => GetMKeyMapping(gamepadInfo, key, vm.FuncML, vm.GamepadKeyML),
+                GamepadKeyType.MR => GetMKeyMapping(gamepadInfo, key, vm.FuncMR, vm.GamepadKeyMR),
+                GamepadKeyType.Super1 => GamepadKeyType.Super1,
+                GamepadKeyType.Super2 => GamepadKeyType.Super2,
+                GamepadKeyType.Super3 => GamepadKeyType.Super3,
+                GamepadKeyType.Super4 => GamepadKeyType.Super4,
+                GamepadKeyType.Brightness => GamepadKeyType.Brightness,
+                GamepadKeyType.HotSwapMode => GamepadKeyType.HotSwapMode,
+                GamepadKeyType.CoreReset => GamepadKeyType.CoreReset,
+                GamepadKeyType.MLB => GamepadKeyType.MLB,
+                GamepadKeyType.MRB => GamepadKeyType.MRB,
+                GamepadKeyType.MouseWheelUp => GamepadKeyType.MouseWheelUp,
+                GamepadKeyType.MouseWheelDown => GamepadKeyType.MouseWheelDown,
+                GamepadKeyType.MouseWheelLeft => GamepadKeyType.MouseWheelLeft,
+                GamepadKeyType.MouseWheelRight => GamepadKeyType.MouseWheelRight,
                 _ => key
             };
         }
@@ -997,11 +997,11 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
     /// <summary>
     /// 获取M键映射值，考虑设备配置验证
     /// </summary>
-    private Infrastructure.Attributes.Gamepads.GamepadKeyType GetMKeyMapping(
+    private GamepadKeyType GetMKeyMapping(
         GamepadInfoModel? gamepadInfo,
-        Infrastructure.Attributes.Gamepads.GamepadKeyType key,
+        GamepadKeyType key,
         GamepadFuncType funcType,
-        Infrastructure.Attributes.Gamepads.GamepadKeyType mappedKey)
+        GamepadKeyType mappedKey)
     {
         // 只在宏功能下返回特殊值
         if (funcType == GamepadFuncType.Macro)
@@ -1010,18 +1010,18 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
             // the device lacks reports 0. Otherwise an unsupported key, or one with no device
             // info, keeps its own value, as does a mapped key of 0. Only a supported key with a
             // nonzero mapping returns that mapping.
-            return Infrastructure.Attributes.Gamepads.GamepadKeyType.Default; // 返回 0 表示宏
+            return GamepadKeyType.Default; // 返回 0 表示宏
         }
 
         // 检查设备是否支持此M键
         var isSupported = gamepadInfo != null && key switch
         {
-            Infrastructure.Attributes.Gamepads.GamepadKeyType.M1 => gamepadInfo.HasM1,
-            Infrastructure.Attributes.Gamepads.GamepadKeyType.M2 => gamepadInfo.HasM2,
-            Infrastructure.Attributes.Gamepads.GamepadKeyType.M3 => gamepadInfo.HasM3,
-            Infrastructure.Attributes.Gamepads.GamepadKeyType.M4 => gamepadInfo.HasM4,
-            Infrastructure.Attributes.Gamepads.GamepadKeyType.ML => gamepadInfo.HasML,
-            Infrastructure.Attributes.Gamepads.GamepadKeyType.MR => gamepadInfo.HasMR,
+            GamepadKeyType.M1 => gamepadInfo.HasM1,
+            GamepadKeyType.M2 => gamepadInfo.HasM2,
+            GamepadKeyType.M3 => gamepadInfo.HasM3,
+            GamepadKeyType.M4 => gamepadInfo.HasM4,
+            GamepadKeyType.ML => gamepadInfo.HasML,
+            GamepadKeyType.MR => gamepadInfo.HasMR,
             _ => false
         };
 
@@ -1030,7 +1030,7 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
             return key;
 
         // 如果映射值为默认值（无映射），保持原始键
-        if (mappedKey == Infrastructure.Attributes.Gamepads.GamepadKeyType.Default)
+        if (mappedKey == GamepadKeyType.Default)
             return key;
 
         // 返回 ViewModel 中的映射值
