@@ -148,9 +148,9 @@ public class GamepadRockerCoordinate : FrameworkElement
 
     private static void OnCoordinateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (d is GamepadRockerCoordinate gamepad)
+        if (d is GamepadRockerCoordinate coordinate)
         {
-            gamepad.Redraw();
+            coordinate.Redraw();
         }
     }
 
@@ -201,10 +201,10 @@ public class GamepadRockerCoordinate : FrameworkElement
         // px, so OuterDiameter 0 gives radius 100 (a full ellipse), 30 gives 70, and 100 gives
         // square corners. Dividing by 100f keeps the fraction from being cut to 0 by integer
         // division.
-        var width = containerOrigPoint.X - containerOrigPoint.X * (OuterDiameter / 100f);
-        var height = containerOrigPoint.Y - containerOrigPoint.Y * (OuterDiameter / 100f);
+        var radiusX = containerOrigPoint.X - containerOrigPoint.X * (OuterDiameter / 100f);
+        var radiusY = containerOrigPoint.Y - containerOrigPoint.Y * (OuterDiameter / 100f);
 
-        drawingContext.DrawRoundedRectangle(null, LinePen, containerRect, width, height);
+        drawingContext.DrawRoundedRectangle(null, LinePen, containerRect, radiusX, radiusY);
     }
 
     private void DrawNegativeDeadZone(DrawingContext drawingContext)
@@ -253,25 +253,25 @@ public class GamepadRockerCoordinate : FrameworkElement
     {
         // Each arm's half-length in axis units equals the inner dead zone radius, so on a square
         // control the cross reaches the inner circle. Middle 0 gives zero-length arms.
-        var md = middle / 100 * (VerticalAxisMaxValue / 2);
+        var halfLength = middle / 100 * (VerticalAxisMaxValue / 2);
         // This pair varies X, so it draws the horizontal arm; the next pair varies Y and draws the
         // vertical one.
-        var verticalLineStart = new Point(HorizontalAxisMaxValue / 2 - md,
+        var horizontalLineStart = new Point(HorizontalAxisMaxValue / 2 - halfLength,
             VerticalAxisMaxValue / 2);
-        var verticalLineEnd = new Point(HorizontalAxisMaxValue / 2 + md,
+        var horizontalLineEnd = new Point(HorizontalAxisMaxValue / 2 + halfLength,
             VerticalAxisMaxValue / 2);
 
-        var horizontalLineStart = new Point(HorizontalAxisMaxValue / 2,
-            VerticalAxisMaxValue / 2 - md);
-        var horizontalLineEnd =
+        var verticalLineStart = new Point(HorizontalAxisMaxValue / 2,
+            VerticalAxisMaxValue / 2 - halfLength);
+        var verticalLineEnd =
             new Point(HorizontalAxisMaxValue / 2,
-                VerticalAxisMaxValue / 2 + md);
-
-        drawingContext.DrawLine(LinePen, ConvertToPixel(verticalLineStart),
-            ConvertToPixel(verticalLineEnd));
+                VerticalAxisMaxValue / 2 + halfLength);
 
         drawingContext.DrawLine(LinePen, ConvertToPixel(horizontalLineStart),
             ConvertToPixel(horizontalLineEnd));
+
+        drawingContext.DrawLine(LinePen, ConvertToPixel(verticalLineStart),
+            ConvertToPixel(verticalLineEnd));
     }
 
     // 绘制实时坐标
@@ -289,13 +289,13 @@ public class GamepadRockerCoordinate : FrameworkElement
     private void DrawCalibratedPoint(DrawingContext drawingContext, double x, double y)
     {
         var center = ConvertToPixel(new Point(x, y));
-        var judgePoint =
+        var origin =
             ConvertToPixel(new Point(HorizontalAxisMaxValue / 2,
                 VerticalAxisMaxValue / 2));
 
         // The line from the centre is drawn before the markers so they cover its end at the stick
         // position.
-        drawingContext.DrawLine(LinePen, judgePoint, center);
+        drawingContext.DrawLine(LinePen, origin, center);
 
         drawingContext.DrawEllipse(CalibratedOuterBrush, null, center, 6, 6);
         drawingContext.DrawEllipse(CalibratedInnerBrush, null, center, 2, 2);
