@@ -481,20 +481,20 @@ namespace Alnoto.Shared.Controls.Gamepads
             // test, so 14 lines run each way and the border supplies the last one.
             for (float i = Step; i < 255; i += Step)
             {
-                var p1 = MinX;
+                var rowStart = MinX;
                 // Horizontal line at height i across the full X range.
-                p1.Y = MinX.Y + i;
-                var p2 = MaxX;
-                p2.Y = MaxX.Y + i;
+                rowStart.Y = MinX.Y + i;
+                var rowEnd = MaxX;
+                rowEnd.Y = MaxX.Y + i;
 
-                var p3 = MinY;
+                var columnStart = MinY;
                 // Vertical line at x = i across the full Y range.
-                p3.X = MinY.X + i;
-                var p4 = MaxY;
-                p4.X = MaxY.X + i;
+                columnStart.X = MinY.X + i;
+                var columnEnd = MaxY;
+                columnEnd.X = MaxY.X + i;
 
-                drawingContext.DrawLine(GridPen, ToScreen(p1), ToScreen(p2));
-                drawingContext.DrawLine(GridPen, ToScreen(p3), ToScreen(p4));
+                drawingContext.DrawLine(GridPen, ToScreen(rowStart), ToScreen(rowEnd));
+                drawingContext.DrawLine(GridPen, ToScreen(columnStart), ToScreen(columnEnd));
             }
         }
 
