@@ -81,14 +81,14 @@ namespace Alnoto.Shared.Controls.Gamepads
             // The handler is registered on this control rather than on a template part, so it
             // catches the event bubbling up from any step; a template applied again replaces the
             // registration instead of adding a second one.
-            RemoveHandler(GamepadTurboStep.SelectionChangedEvent, new RoutedEventHandler(OnChangeMotorLevel));
-            AddHandler(GamepadTurboStep.SelectionChangedEvent, new RoutedEventHandler(OnChangeMotorLevel));
+            RemoveHandler(GamepadTurboStep.SelectionChangedEvent, new RoutedEventHandler(OnStepSelected));
+            AddHandler(GamepadTurboStep.SelectionChangedEvent, new RoutedEventHandler(OnStepSelected));
         }
 
         /// <summary>
-        /// 모터 레벨 변경 이벤트 핸들러
+        /// 단계 선택 이벤트 핸들러
         /// </summary>
-        private void OnChangeMotorLevel(object sender, RoutedEventArgs e)
+        private void OnStepSelected(object sender, RoutedEventArgs e)
         {
             // OriginalSource is the clicked step's CurrentSpeed as a boxed int, because the step
             // passes that value as the event source. SelectSpeedCommand must be set before any

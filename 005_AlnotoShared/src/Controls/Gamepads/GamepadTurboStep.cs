@@ -112,8 +112,8 @@ namespace Alnoto.Shared.Controls.Gamepads
         {
             // base.OnClick is not called, so the button's own Click event and Command do not fire,
             // and SelectionChanged is the only notification a click produces.
-            var raiseEvent = new RoutedEventArgs(SelectionChangedEvent, CurrentSpeed);
-            RaiseEvent(raiseEvent);
+            var args = new RoutedEventArgs(SelectionChangedEvent, CurrentSpeed);
+            RaiseEvent(args);
         }
     }
 }
