@@ -32,7 +32,7 @@ namespace Alnoto.Shared.Controls.Keyboards
             nameof(KeyData),
             typeof(int),
             typeof(KeyboardNormalKey),
-            new PropertyMetadata(0, OnKeyValueChangedCallback)
+            new PropertyMetadata(0, OnKeyDataChangedCallback)
         );
         public static readonly DependencyProperty KeyboardLayerProperty = DependencyProperty.Register(
             nameof(KeyboardLayer),
@@ -77,7 +77,7 @@ namespace Alnoto.Shared.Controls.Keyboards
         }
 
         #region 赋值逻辑
-        private static void OnKeyValueChangedCallback(
+        private static void OnKeyDataChangedCallback(
             DependencyObject d,
             DependencyPropertyChangedEventArgs e
         )
@@ -115,12 +115,12 @@ namespace Alnoto.Shared.Controls.Keyboards
                     }
 
                     var newData = (KeyboardNormalKeyType)kdIntValue;
-                    // Compares the byte-swapped value with the key's own value; isSame is true
+                    // Compares the byte-swapped value with the key's own value; isDifferent is true
                     // when they differ, so data whose swapped value equals KeyValue counts as
                     // unchanged.
-                    var isSame = sender.KeyValue != newData; //不同 -> 允许互相绑定
+                    var isDifferent = sender.KeyValue != newData; //不同 -> 允许互相绑定
 
-                    d.SetCurrentValue(IsChangedProperty, isSame);
+                    d.SetCurrentValue(IsChangedProperty, isDifferent);
                     break;
                 case KeyboardLayerType.Layer1:
                 case KeyboardLayerType.Layer2:
@@ -142,8 +142,8 @@ namespace Alnoto.Shared.Controls.Keyboards
             var keyCode = (KeyboardNormalKeyType)kd[0];
             // The lowest byte selects the function kind, which decides how the other bytes are
             // read.
-            var keyType = (KeyboardFuncKind)kd[3];
-            switch (keyType)
+            var funcKind = (KeyboardFuncKind)kd[3];
+            switch (funcKind)
             {
                 case KeyboardFuncKind.NormalKey:
                     // The main key goes after the modifiers, so the joined text lists modifiers
