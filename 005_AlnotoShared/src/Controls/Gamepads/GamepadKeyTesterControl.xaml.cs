@@ -711,7 +711,7 @@ namespace Alnoto.Shared.Controls.Gamepads
             {
                 // The mapping's ImageBasePath is used only for the button images. The base
                 // picture's folder is fixed below.
-                var basePath = mapping.ImageBasePath;
+                var imagePath = mapping.ImageBasePath;
                 
                 // 根据设备型号动态加载基础图片
                 string baseImageFileName;
@@ -749,11 +749,8 @@ namespace Alnoto.Shared.Controls.Gamepads
                 
                 // The base picture is always loaded from the F1ImageBasePath folder, whatever
                 // folder the mapping names for its buttons.
-                string baseImagePath = F1ImageBasePath;
-                string imagePath = basePath;
-
                 // 加载基础图片
-                BaseImageSource = new BitmapImage(new Uri($"{baseImagePath}/{baseImageFileName}"));
+                BaseImageSource = new BitmapImage(new Uri($"{F1ImageBasePath}/{baseImageFileName}"));
 
                 // 加载按键图片
                 AImageSource = TryLoadImage(imagePath, mapping.ButtonImages, GamepadKeyType.A);
