@@ -62,7 +62,7 @@ public class KeyboardDeviceHelper
         {
             // BitConverter reads in the machine's byte order, which is little-endian on x86 and
             // x64, so bytes 01 00 00 00 02 00 00 00 give [1, 2].
-            result[i] = (int)BitConverter.ToInt32(data, i * 4);
+            result[i] = BitConverter.ToInt32(data, i * 4);
         }
 
         return result;
