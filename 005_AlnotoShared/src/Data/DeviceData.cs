@@ -88,7 +88,7 @@ public static class DeviceData
 
         /// <summary>
         /// Each entry passes its values by position to the GamepadInfoModel constructor, so the
-        /// argument order must match that constructor exactly; only lightImg is passed by name. The
+        /// argument order must match that constructor exactly; only lightImage is passed by name. The
         /// vendor IDs used here (14707, 16701, 4102, 4098, 4097) are exactly the values in
         /// VendorList.Gamepads. Several models appear more than once under different vendor and
         /// product ID pairs, and each such entry carries its own copy of images and defaults, so a
