@@ -980,8 +980,8 @@ namespace Alnoto.ViewModels.Gamepads
 
             // The rate is converted by GamepadHardwareLoader into the speed the packet takes (up
             // to 1000, so it is passed as the int WriteDeviceTurboAsync takes).
-            var turboRateByte = GamepadHardwareLoader.ConvertTurboSpeed(TurboRate);
-            await _gamepadDeviceManager.WriteDeviceTurboAsync(turboManualList, turboAutoList, turboRateByte);
+            var turboSpeed = GamepadHardwareLoader.ConvertTurboSpeed(TurboRate);
+            await _gamepadDeviceManager.WriteDeviceTurboAsync(turboManualList, turboAutoList, turboSpeed);
 
             // Only motor0 and motor1 carry settings; motor2 and motor3 are always sent as 0.
             // AutoShutdownMinutes travels in the same packet, so it is written together with the
@@ -1071,7 +1071,7 @@ namespace Alnoto.ViewModels.Gamepads
                 // Both packets use the fixed dead zone values 202 and 102 and the same sensor
                 // curve points. Only the reverse flags differ: they come from the left and right
                 // stick settings respectively.
-                var mapRocker = new RockerTriggerDataStruct
+                var leftSensorRocker = new RockerTriggerDataStruct
                 {
                     MidpointDeadZone = 202,
                     EdgeDeadZone = 102,
@@ -1084,7 +1084,7 @@ namespace Alnoto.ViewModels.Gamepads
                     Exchange = 0
                 };
 
-                var originalRocker = new RockerTriggerDataStruct
+                var rightSensorRocker = new RockerTriggerDataStruct
                 {
                     MidpointDeadZone = 202,
                     EdgeDeadZone = 102,
@@ -1102,12 +1102,12 @@ namespace Alnoto.ViewModels.Gamepads
                 int retry = 0;
                 while (retry < 5)
                 {
-                    await _gamepadDeviceManager.WriteDeviceRockerAsync(mapRocker, originalRocker);
+                    await _gamepadDeviceManager.WriteDeviceRockerAsync(leftSensorRocker, rightSensorRocker);
                     await Task.Delay(50);
                     var readBack = await _gamepadDeviceManager.GetDeviceRockerAsync();
                     if (readBack.HasValue &&
-                        readBack.Value.left.X1 == mapRocker.X1 && readBack.Value.left.Y1 == mapRocker.Y1 && readBack.Value.left.X2 == mapRocker.X2 && readBack.Value.left.Y2 == mapRocker.Y2 &&
-                        readBack.Value.right.X1 == originalRocker.X1 && readBack.Value.right.Y1 == originalRocker.Y1 && readBack.Value.right.X2 == originalRocker.X2 && readBack.Value.right.Y2 == originalRocker.Y2)
+                        readBack.Value.left.X1 == leftSensorRocker.X1 && readBack.Value.left.Y1 == leftSensorRocker.Y1 && readBack.Value.left.X2 == leftSensorRocker.X2 && readBack.Value.left.Y2 == leftSensorRocker.Y2 &&
+                        readBack.Value.right.X1 == rightSensorRocker.X1 && readBack.Value.right.Y1 == rightSensorRocker.Y1 && readBack.Value.right.X2 == rightSensorRocker.X2 && readBack.Value.right.Y2 == rightSensorRocker.Y2)
                     {
                         break;
                     }

@@ -456,7 +456,7 @@ public partial class GamepadConfigViewModel : ObservableRecipient,
         return deviceIdList;
     }
 
-    private void MotorExperience()
+    private void StartKeyTester()
     {
         // With zeroed buttons and triggers, anything already held shows up as a change on the
         // first poll. Sticks start at short.MinValue, so the first reading is reported unless a

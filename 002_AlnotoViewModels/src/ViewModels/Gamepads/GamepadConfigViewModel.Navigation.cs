@@ -152,7 +152,7 @@ public partial class GamepadConfigViewModel
         }
         if (!monitoring.IsCancellationRequested)
         {
-            MotorExperience();
+            StartKeyTester();
         }
     }
 

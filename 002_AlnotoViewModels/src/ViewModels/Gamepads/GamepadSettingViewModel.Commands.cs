@@ -163,7 +163,7 @@ namespace Alnoto.ViewModels.Gamepads
                     .ToList();
 
                 // 先处理所有非宏槽位（清除操作）
-                var clearMacroTasks = desiredMacroInfos
+                var slotsToClear = desiredMacroInfos
                     .Where(m => m.Func != GamepadFuncType.Macro)
                     .Select(m => m.Index)
                     .ToList();
@@ -171,11 +171,11 @@ namespace Alnoto.ViewModels.Gamepads
                 // Every present slot whose function is not Macro has its device macro slot
                 // cleared. A slot set to Macro with no macro assigned is neither cleared nor
                 // written.
-                if (clearMacroTasks.Count > 0)
+                if (slotsToClear.Count > 0)
                 {
                     // Slots are cleared one at a time in list order, so device calls never
                     // overlap.
-                    foreach (var idx in clearMacroTasks)
+                    foreach (var idx in slotsToClear)
                     {
                         try 
                         {  

@@ -329,8 +329,8 @@ namespace Alnoto.ViewModels.Mouses
                 bool angleLockEnabled = currentMouseConfig.AngleConfigIndex == 0;
                 // The explicit cast keeps the low eight bits in the default unchecked context, so
                 // a stored 300 would send 44. The lock state and its value travel in one command.
-                byte b1 = (byte)currentMouseConfig.AngleConfigValue;
-                await SetSensorInfoWithDataSmartAsync(0x07, angleLockEnabled, new byte[] { b1 });
+                byte angleValue = (byte)currentMouseConfig.AngleConfigValue;
+                await SetSensorInfoWithDataSmartAsync(0x07, angleLockEnabled, new byte[] { angleValue });
             }
 
             if (MouseDevice.MouseInfo.HasBatteryLed)
@@ -611,8 +611,8 @@ namespace Alnoto.ViewModels.Mouses
             {
                 bool angleLockEnabled = mouseConfig.AngleConfigIndex == 0;
                 // Low eight bits only in the default unchecked context; a stored 300 sends 44.
-                byte b1 = (byte)mouseConfig.AngleConfigValue;
-                await SetSensorInfoWithDataSmartAsync(0x07, angleLockEnabled, new byte[] { b1 });
+                byte angleValue = (byte)mouseConfig.AngleConfigValue;
+                await SetSensorInfoWithDataSmartAsync(0x07, angleLockEnabled, new byte[] { angleValue });
                 CurrentAngleConfig = mouseConfig.AngleConfigIndex;
                 CurrentAngleConfigValue = mouseConfig.AngleConfigValue;
             }
