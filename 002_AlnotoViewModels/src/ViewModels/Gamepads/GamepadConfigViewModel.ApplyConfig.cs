@@ -699,8 +699,8 @@ namespace Alnoto.ViewModels.Gamepads
                 Y1 = (int)LeftRockerSensitivityP1.Y,
                 X2 = (int)LeftRockerSensitivityP2.X,
                 Y2 = (int)LeftRockerSensitivityP2.Y,
-                XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                XReverse = LeftRockerReverseX ? 1 : 0,
+                YReverse = LeftRockerReverseY ? 1 : 0,
                 Exchange = 0
             };
 
@@ -712,8 +712,8 @@ namespace Alnoto.ViewModels.Gamepads
                 Y1 = (int)RightRockerSensitivityP1.Y,
                 X2 = (int)RightRockerSensitivityP2.X,
                 Y2 = (int)RightRockerSensitivityP2.Y,
-                XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                XReverse = RightRockerReverseX ? 1 : 0,
+                YReverse = RightRockerReverseY ? 1 : 0,
                 Exchange = 0
             };
 
@@ -728,7 +728,7 @@ namespace Alnoto.ViewModels.Gamepads
                 var advancedCustomData = await _gamepadDeviceManager.GetDeviceCustomDataAsync(10);
                 if (advancedCustomData != null)
                 {
-                    advancedCustomData[11] |= (byte)0x20;
+                    advancedCustomData[11] |= 0x20;
                     await _gamepadDeviceManager.WriteDeviceCustomDataAsync(advancedCustomData);
                 }
 
@@ -743,8 +743,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)LeftRockerSensitivityP3.Y,
                     X2 = (int)LeftRockerSensitivityP4.X,
                     Y2 = (int)LeftRockerSensitivityP4.Y,
-                    XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = LeftRockerReverseX ? 1 : 0,
+                    YReverse = LeftRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -756,8 +756,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)RightRockerSensitivityP3.Y,
                     X2 = (int)RightRockerSensitivityP4.X,
                     Y2 = (int)RightRockerSensitivityP4.Y,
-                    XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = RightRockerReverseX ? 1 : 0,
+                    YReverse = RightRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -802,7 +802,7 @@ namespace Alnoto.ViewModels.Gamepads
                 Y2 = (int)LeftTriggerSensitivityP2.Y,
                 XReverse = 0,
                 YReverse = 0,
-                Exchange = currentGamepadConfig.TriggerExchange ? (byte)1 : (byte)0
+                Exchange = currentGamepadConfig.TriggerExchange ? 1 : 0
             };
 
             var rt = new RockerTriggerDataStruct
@@ -815,7 +815,7 @@ namespace Alnoto.ViewModels.Gamepads
                 Y2 = (int)RightTriggerSensitivityP2.Y,
                 XReverse = 0,
                 YReverse = 0,
-                Exchange = currentGamepadConfig.TriggerExchange ? (byte)1 : (byte)0
+                Exchange = currentGamepadConfig.TriggerExchange ? 1 : 0
             };
 
             // Both triggers are written in one call, after the stick packets.
@@ -988,8 +988,8 @@ namespace Alnoto.ViewModels.Gamepads
             // vibration levels.
             await _gamepadDeviceManager.WriteDeviceMotorAsync(new DeviceMotorStruct
             {
-                motor0 = MotorLevelHelper.ToHardware((int)LeftMotorLevel),
-                motor1 = MotorLevelHelper.ToHardware((int)RightMotorLevel),
+                motor0 = MotorLevelHelper.ToHardware(LeftMotorLevel),
+                motor1 = MotorLevelHelper.ToHardware(RightMotorLevel),
                 motor2 = 0,
                 motor3 = 0,
                 autoShutdownTime = AutoShutdownMinutes
@@ -1079,8 +1079,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)SensorSensitivityP1.Y,
                     X2 = (int)SensorSensitivityP2.X,
                     Y2 = (int)SensorSensitivityP2.Y,
-                    XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = LeftRockerReverseX ? 1 : 0,
+                    YReverse = LeftRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -1092,8 +1092,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)SensorSensitivityP1.Y,
                     X2 = (int)SensorSensitivityP2.X,
                     Y2 = (int)SensorSensitivityP2.Y,
-                    XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = RightRockerReverseX ? 1 : 0,
+                    YReverse = RightRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -1125,8 +1125,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)LeftRockerSensitivityP1.Y,
                     X2 = (int)LeftRockerSensitivityP2.X,
                     Y2 = (int)LeftRockerSensitivityP2.Y,
-                    XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = LeftRockerReverseX ? 1 : 0,
+                    YReverse = LeftRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -1138,8 +1138,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)RightRockerSensitivityP1.Y,
                     X2 = (int)RightRockerSensitivityP2.X,
                     Y2 = (int)RightRockerSensitivityP2.Y,
-                    XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = RightRockerReverseX ? 1 : 0,
+                    YReverse = RightRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 

@@ -121,9 +121,7 @@ namespace Alnoto.ViewModels.Gamepads
 
                 // When no entry matches, FirstOrDefault gives null and the ?? turns that into
                 // false, so unknown models count as having no key-test images.
-                var hasImages = supported?.HasKeyTestImages ?? false;
-                
-                return hasImages;
+                return supported?.HasKeyTestImages ?? false;
             }
         }
 

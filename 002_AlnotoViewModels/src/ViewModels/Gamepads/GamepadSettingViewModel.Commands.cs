@@ -400,12 +400,10 @@ namespace Alnoto.ViewModels.Gamepads
                             // Both the Minus and OMinus slots use the single GamepadKeyMinus
                             // mapping. The slot's own type is passed so ConvertBackStartKeyValue
                             // can produce the value for that variant.
-                            byte minusConverted = ConvertBackStartKeyValue(GamepadKeyMinus, deviceKeyType);
-                            writeKeys[i] = minusConverted;
+                            writeKeys[i] = ConvertBackStartKeyValue(GamepadKeyMinus, deviceKeyType);
                             break;
                         case GamepadKeyType.Plus or GamepadKeyType.OPlus:
-                            byte plusConverted = ConvertBackStartKeyValue(GamepadKeyPlus, deviceKeyType);
-                            writeKeys[i] = plusConverted;
+                            writeKeys[i] = ConvertBackStartKeyValue(GamepadKeyPlus, deviceKeyType);
                             break;
                         
                         // M键处理
@@ -513,10 +511,6 @@ namespace Alnoto.ViewModels.Gamepads
                     {
                     }
                 }
-                
-                writeKeys = null;
-
-                writeKeys = null;
                 
                 // 写入自定义数据 - 带重试机制
                 byte[]? customData = null;

@@ -227,9 +227,6 @@ namespace Alnoto.ViewModels.Gamepads
                     }
                 }
 
-                var manualList = string.Join(", ", turboResult.SupportManual.Select((k, i) => $"{i}:{k}={manualTurbo[i]}"));
-                var autoList = string.Join(", ", turboResult.SupportAuto.Select((k, i) => $"{i}:{k}={autoTurbo[i]}"));
-
                 // ✅ 经典模式：按键数组顺序写入
                 await _gamepadDeviceManager.WriteDeviceTurboAsync(manualTurbo, autoTurbo, GamepadHardwareLoader.ConvertTurboSpeed(TurboRate));
 
@@ -410,7 +407,7 @@ namespace Alnoto.ViewModels.Gamepads
                 // throwing.
                 UpdateGamepadConfig();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any failure ends the command without updating the local config, and the user is
                 // told. The finally block still hides the loading indicator.
@@ -624,8 +621,8 @@ namespace Alnoto.ViewModels.Gamepads
                 {
                     motor0 = MotorLevelHelper.ToHardware(LeftMotorLevel),
                     motor1 = MotorLevelHelper.ToHardware(RightMotorLevel),
-                    motor2 = (byte)0,
-                    motor3 = (byte)0,
+                    motor2 = 0,
+                    motor3 = 0,
                     autoShutdownTime = AutoShutdownMinutes
                 });
 
@@ -665,7 +662,7 @@ namespace Alnoto.ViewModels.Gamepads
                 // the device rather than the values just typed in.
                 UpdateGamepadConfig();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any exception ends the command without updating the local config, and the user
                 // is told.

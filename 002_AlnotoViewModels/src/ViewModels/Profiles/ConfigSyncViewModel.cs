@@ -25,13 +25,8 @@ using Newtonsoft.Json;
 using Prism.Navigation;
 using Prism.Navigation.Regions;
 using Prism.Dialogs;
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
-using System.Windows;
 using Alnoto.Core.Controls.Notices;
-using Alnoto.Shared.Models.Configs;
 using Alnoto.Services;
 
 namespace Alnoto.ViewModels.Profiles
@@ -449,7 +444,7 @@ namespace Alnoto.ViewModels.Profiles
                             }
                         }
                     }
-                    catch (Exception navEx)
+                    catch (Exception)
                     {
                     }
                 });
@@ -502,8 +497,7 @@ namespace Alnoto.ViewModels.Profiles
                 {
                     // ToLocalTime treats an Unspecified kind as UTC and leaves a Local kind
                     // unchanged, so the time shown always follows the user's time zone.
-                    var cloudDateTime = cloud.LastModificationTime.ToLocalTime();
-                    cloudTime = cloudDateTime;
+                    cloudTime = cloud.LastModificationTime.ToLocalTime();
                 }
 
                 var item = new ConfigSyncItem
