@@ -58,13 +58,13 @@ public partial class GamepadSettingViewModel
             byte[] resetKeyData = BeforeKeyCollection.Select((key, index) => index switch
             {
                 // M1 ~ M4
-                16 => isF1FamilyReset ? (byte)0x0B : (byte)0,
-                17 => isF1FamilyReset ? (byte)0x0C : (byte)0,
-                18 => isF1FamilyReset ? (byte)0x5D : (byte)0,
-                19 => isF1FamilyReset ? (byte)0x5E : (byte)0,
+                16 => isF1FamilyReset ? (byte)GamepadKeyType.RockerKeyL : (byte)0,
+                17 => isF1FamilyReset ? (byte)GamepadKeyType.RockerKeyR : (byte)0,
+                18 => isF1FamilyReset ? (byte)GamepadKeyType.Minus : (byte)0,
+                19 => isF1FamilyReset ? (byte)GamepadKeyType.Plus : (byte)0,
                 // ML / MR
-                20 => isF1FamilyReset ? (byte)0x5D : (byte)0,
-                21 => isF1FamilyReset ? (byte)0x5E : (byte)0,
+                20 => isF1FamilyReset ? (byte)GamepadKeyType.Minus : (byte)0,
+                21 => isF1FamilyReset ? (byte)GamepadKeyType.Plus : (byte)0,
                 _ => (byte)0
             }).ToArray();
 
