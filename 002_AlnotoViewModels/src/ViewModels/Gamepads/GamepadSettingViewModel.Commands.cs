@@ -51,7 +51,7 @@ namespace Alnoto.ViewModels.Gamepads
                 if (FuncML == GamepadFuncType.Macro) GamepadKeyML = GamepadKeyType.FB;
                 if (FuncMR == GamepadFuncType.Macro) GamepadKeyMR = GamepadKeyType.SP;
                 
-                // ✅ 更新当前配置
+                // 更新当前配置
                 UpdateGamepadConfig();
                 
                 // configId is null when CurrentConfig is null, and then neither storage lookup
@@ -66,7 +66,7 @@ namespace Alnoto.ViewModels.Gamepads
                     ? GamepadConfigStorageService.Find(item => item.ConfigId == configId.Value && item.DeviceId == Device.DeviceMode) 
                     : null;
                 
-                // 🔧 关键修复：如果找不到，尝试查找 DeviceId 为 null 或空的配置（向后兼容旧数据）
+                // 如果找不到，尝试查找 DeviceId 为 null 或空的配置（向后兼容旧数据）
                 if (currentGamepadConfig == null && configId.HasValue)
                 {
                     // The fallback lookup only matches records for the same ConfigId whose

@@ -227,10 +227,10 @@ namespace Alnoto.ViewModels.Gamepads
                     }
                 }
 
-                // ✅ 经典模式：按键数组顺序写入
+                // 经典模式：按键数组顺序写入
                 await _gamepadDeviceManager.WriteDeviceTurboAsync(manualTurbo, autoTurbo, GamepadHardwareLoader.ConvertTurboSpeed(TurboRate));
 
-                // ✅ 更新后更新本地配置文件
+                // 更新后更新本地配置文件
                 UpdateGamepadConfig();
             }
             finally
@@ -341,7 +341,7 @@ namespace Alnoto.ViewModels.Gamepads
                     SensorSensitivityP1 = new Point(85, 85);
                     SensorSensitivityP2 = new Point(170, 170);
 
-                    // ✅ 反向推导硬件字节
+                    // 反向推导硬件字节
                     // SensorMapType → (data[5] & 0x0F)
                     // OpenSensor + SensorTriggerType → (data[5] & 0xF0)
                     byte mapType = OpenSensor ? (byte)SensorMapType : (byte)0;     // 关闭时强制为0
@@ -350,7 +350,7 @@ namespace Alnoto.ViewModels.Gamepads
                     // one. Example with the sensor open, map 1 and trigger 0: 1 | (1 << 4) = 0x11.
                     data[5] = (byte)((mapType & 0x0F) | ((triggerType & 0x0F) << 4));
 
-                    // ✅ 反向推导灵敏度字节
+                    // 反向推导灵敏度字节
                     // SensorSensitivity = (data[14] & 0x0F) * 0.01 + (data[14] >> 4) * 0.01
                     data[6] = (byte)SensorTriggerKey;     // 触发按键
 
@@ -391,7 +391,7 @@ namespace Alnoto.ViewModels.Gamepads
                         _ => 0
                     };
                     // With the reset values, trigger 0 and map 0, the byte becomes 0x80.
-                    byTriggerSensitivity |= (byte)(SensorMapType & 0x0F);  // 0627新增二合一功能区分（xy头尾，尾xy恢复）
+                    byTriggerSensitivity |= (byte)(SensorMapType & 0x0F);  // 二合一功能区分（xy头尾，尾xy恢复）
                     // Never true during a reset because OpenSensor was set to true above, so the
                     // top three bits are kept.
                     if (!OpenSensor)   // 关闭开关处理
@@ -400,7 +400,7 @@ namespace Alnoto.ViewModels.Gamepads
                     // set above from the zeroed dead zone and sensitivity.
                     data[5] = byTriggerSensitivity;
                 }
-                // ✅ 新增：写入感应开关灵敏度和区域模式的扩展字节
+                // 写入感应开关灵敏度和区域模式的扩展字节
                 await _gamepadDeviceManager.WriteDeviceCustomDataAsync(data);
 
                 // The local config is updated only after the device write has returned without
@@ -443,7 +443,7 @@ namespace Alnoto.ViewModels.Gamepads
 
                 if (Device?.DeviceMode is "F1" or "G50 8K" or "G60" or "G3 Ultra 8K")
                 {
-                    // ✅ F1设备感应保存 - 直接使用SensorSensitivity的两个分量（UI已修改保证和为1.0）
+                    // F1设备感应保存 - 直接使用SensorSensitivity的两个分量（UI已修改保证和为1.0）
                     byte mapType = OpenSensor ? (byte)SensorMapType : (byte)0;
                     // Trigger type is stored plus one, so a stored 0 in the high nibble means the
                     // sensor is closed. Example, open with map 2 and trigger 1: 0x02 | (0x02 << 4)
@@ -454,7 +454,7 @@ namespace Alnoto.ViewModels.Gamepads
                     data[5] = (byte)((mapType & 0x0F) | ((triggerType & 0x0F) << 4));
                     data[6] = (byte)SensorTriggerKey;
 
-                    // ✅ 直接使用ViewModel中已经修改好的SensorSensitivity分量
+                    // 直接使用ViewModel中已经修改好的SensorSensitivity分量
                     // SensorSensitivity = (data[14] & 0x0F) * 0.01 + (data[14] >> 4) * 0.01 == 1.0
                     // 所以X和Y的值都在1-10范围内
                     data[14] = (byte)((Math.Max(1, Math.Min(10, SensorSensitivityX)) & 0x0F) | ((Math.Max(1, Math.Min(10, SensorSensitivityY)) & 0x0F) << 4));
@@ -582,7 +582,7 @@ namespace Alnoto.ViewModels.Gamepads
                     await _gamepadDeviceManager.WriteDeviceRockerAsync(restoreLeftRocker, restoreRightRocker);
                 }
 
-                // ✅ 更新后更新本地配置文件
+                // 更新后更新本地配置文件
                 UpdateGamepadConfig();
             }
             catch (Exception)
@@ -633,7 +633,7 @@ namespace Alnoto.ViewModels.Gamepads
                 // 3, and any other value falls back to 0.
                 if (data != null)
                 {
-                    // ✅ 更新抓握模式（data[4]低2位）
+                    // 更新抓握模式（data[4]低2位）
                     int gripMode = MotorGripMode switch
                     {
                         0 => 0,    // 默认 -> 0
@@ -645,7 +645,7 @@ namespace Alnoto.ViewModels.Gamepads
                     // become 0.
                     data[4] = (byte)gripMode;   // low2 = MotorGripMode
 
-                    // ✅ 更新震感模式（data[7]第4-5位）
+                    // 更新震感模式（data[7]第4-5位）
                     data[7] &= 0xCF;              // 清除bit4-5
                     // Only the low two bits of MotorTriggerMode are used. Mode 2 gives 0x20, and
                     // from an earlier 0xFF the byte becomes 0xEF.
@@ -656,7 +656,7 @@ namespace Alnoto.ViewModels.Gamepads
                     await _gamepadDeviceManager.WriteDeviceCustomDataAsync(data);
                 }
 
-                // ✅ 更新后更新UI显示
+                // 更新后更新UI显示
                 await LoadMotorAsync();
                 // Runs after LoadMotorAsync, so the saved config holds the values read back from
                 // the device rather than the values just typed in.
