@@ -699,8 +699,8 @@ namespace Alnoto.ViewModels.Gamepads
                 Y1 = (int)LeftRockerSensitivityP1.Y,
                 X2 = (int)LeftRockerSensitivityP2.X,
                 Y2 = (int)LeftRockerSensitivityP2.Y,
-                XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                XReverse = LeftRockerReverseX ? 1 : 0,
+                YReverse = LeftRockerReverseY ? 1 : 0,
                 Exchange = 0
             };
 
@@ -712,8 +712,8 @@ namespace Alnoto.ViewModels.Gamepads
                 Y1 = (int)RightRockerSensitivityP1.Y,
                 X2 = (int)RightRockerSensitivityP2.X,
                 Y2 = (int)RightRockerSensitivityP2.Y,
-                XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                XReverse = RightRockerReverseX ? 1 : 0,
+                YReverse = RightRockerReverseY ? 1 : 0,
                 Exchange = 0
             };
 
@@ -728,7 +728,7 @@ namespace Alnoto.ViewModels.Gamepads
                 var advancedCustomData = await _gamepadDeviceManager.GetDeviceCustomDataAsync(10);
                 if (advancedCustomData != null)
                 {
-                    advancedCustomData[11] |= (byte)0x20;
+                    advancedCustomData[11] |= 0x20;
                     await _gamepadDeviceManager.WriteDeviceCustomDataAsync(advancedCustomData);
                 }
 
@@ -743,8 +743,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)LeftRockerSensitivityP3.Y,
                     X2 = (int)LeftRockerSensitivityP4.X,
                     Y2 = (int)LeftRockerSensitivityP4.Y,
-                    XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = LeftRockerReverseX ? 1 : 0,
+                    YReverse = LeftRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -756,8 +756,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)RightRockerSensitivityP3.Y,
                     X2 = (int)RightRockerSensitivityP4.X,
                     Y2 = (int)RightRockerSensitivityP4.Y,
-                    XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = RightRockerReverseX ? 1 : 0,
+                    YReverse = RightRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -802,7 +802,7 @@ namespace Alnoto.ViewModels.Gamepads
                 Y2 = (int)LeftTriggerSensitivityP2.Y,
                 XReverse = 0,
                 YReverse = 0,
-                Exchange = currentGamepadConfig.TriggerExchange ? (byte)1 : (byte)0
+                Exchange = currentGamepadConfig.TriggerExchange ? 1 : 0
             };
 
             var rt = new RockerTriggerDataStruct
@@ -815,7 +815,7 @@ namespace Alnoto.ViewModels.Gamepads
                 Y2 = (int)RightTriggerSensitivityP2.Y,
                 XReverse = 0,
                 YReverse = 0,
-                Exchange = currentGamepadConfig.TriggerExchange ? (byte)1 : (byte)0
+                Exchange = currentGamepadConfig.TriggerExchange ? 1 : 0
             };
 
             // Both triggers are written in one call, after the stick packets.
@@ -980,16 +980,16 @@ namespace Alnoto.ViewModels.Gamepads
 
             // The rate is converted by GamepadHardwareLoader into the speed the packet takes (up
             // to 1000, so it is passed as the int WriteDeviceTurboAsync takes).
-            var turboRateByte = GamepadHardwareLoader.ConvertTurboSpeed(TurboRate);
-            await _gamepadDeviceManager.WriteDeviceTurboAsync(turboManualList, turboAutoList, turboRateByte);
+            var turboSpeed = GamepadHardwareLoader.ConvertTurboSpeed(TurboRate);
+            await _gamepadDeviceManager.WriteDeviceTurboAsync(turboManualList, turboAutoList, turboSpeed);
 
             // Only motor0 and motor1 carry settings; motor2 and motor3 are always sent as 0.
             // AutoShutdownMinutes travels in the same packet, so it is written together with the
             // vibration levels.
             await _gamepadDeviceManager.WriteDeviceMotorAsync(new DeviceMotorStruct
             {
-                motor0 = MotorLevelHelper.ToHardware((int)LeftMotorLevel),
-                motor1 = MotorLevelHelper.ToHardware((int)RightMotorLevel),
+                motor0 = MotorLevelHelper.ToHardware(LeftMotorLevel),
+                motor1 = MotorLevelHelper.ToHardware(RightMotorLevel),
                 motor2 = 0,
                 motor3 = 0,
                 autoShutdownTime = AutoShutdownMinutes
@@ -1071,7 +1071,7 @@ namespace Alnoto.ViewModels.Gamepads
                 // Both packets use the fixed dead zone values 202 and 102 and the same sensor
                 // curve points. Only the reverse flags differ: they come from the left and right
                 // stick settings respectively.
-                var mapRocker = new RockerTriggerDataStruct
+                var leftSensorRocker = new RockerTriggerDataStruct
                 {
                     MidpointDeadZone = 202,
                     EdgeDeadZone = 102,
@@ -1079,12 +1079,12 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)SensorSensitivityP1.Y,
                     X2 = (int)SensorSensitivityP2.X,
                     Y2 = (int)SensorSensitivityP2.Y,
-                    XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = LeftRockerReverseX ? 1 : 0,
+                    YReverse = LeftRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
-                var originalRocker = new RockerTriggerDataStruct
+                var rightSensorRocker = new RockerTriggerDataStruct
                 {
                     MidpointDeadZone = 202,
                     EdgeDeadZone = 102,
@@ -1092,8 +1092,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)SensorSensitivityP1.Y,
                     X2 = (int)SensorSensitivityP2.X,
                     Y2 = (int)SensorSensitivityP2.Y,
-                    XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = RightRockerReverseX ? 1 : 0,
+                    YReverse = RightRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -1102,12 +1102,12 @@ namespace Alnoto.ViewModels.Gamepads
                 int retry = 0;
                 while (retry < 5)
                 {
-                    await _gamepadDeviceManager.WriteDeviceRockerAsync(mapRocker, originalRocker);
+                    await _gamepadDeviceManager.WriteDeviceRockerAsync(leftSensorRocker, rightSensorRocker);
                     await Task.Delay(50);
                     var readBack = await _gamepadDeviceManager.GetDeviceRockerAsync();
                     if (readBack.HasValue &&
-                        readBack.Value.left.X1 == mapRocker.X1 && readBack.Value.left.Y1 == mapRocker.Y1 && readBack.Value.left.X2 == mapRocker.X2 && readBack.Value.left.Y2 == mapRocker.Y2 &&
-                        readBack.Value.right.X1 == originalRocker.X1 && readBack.Value.right.Y1 == originalRocker.Y1 && readBack.Value.right.X2 == originalRocker.X2 && readBack.Value.right.Y2 == originalRocker.Y2)
+                        readBack.Value.left.X1 == leftSensorRocker.X1 && readBack.Value.left.Y1 == leftSensorRocker.Y1 && readBack.Value.left.X2 == leftSensorRocker.X2 && readBack.Value.left.Y2 == leftSensorRocker.Y2 &&
+                        readBack.Value.right.X1 == rightSensorRocker.X1 && readBack.Value.right.Y1 == rightSensorRocker.Y1 && readBack.Value.right.X2 == rightSensorRocker.X2 && readBack.Value.right.Y2 == rightSensorRocker.Y2)
                     {
                         break;
                     }
@@ -1125,8 +1125,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)LeftRockerSensitivityP1.Y,
                     X2 = (int)LeftRockerSensitivityP2.X,
                     Y2 = (int)LeftRockerSensitivityP2.Y,
-                    XReverse = LeftRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = LeftRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = LeftRockerReverseX ? 1 : 0,
+                    YReverse = LeftRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 
@@ -1138,8 +1138,8 @@ namespace Alnoto.ViewModels.Gamepads
                     Y1 = (int)RightRockerSensitivityP1.Y,
                     X2 = (int)RightRockerSensitivityP2.X,
                     Y2 = (int)RightRockerSensitivityP2.Y,
-                    XReverse = RightRockerReverseX ? (byte)1 : (byte)0,
-                    YReverse = RightRockerReverseY ? (byte)1 : (byte)0,
+                    XReverse = RightRockerReverseX ? 1 : 0,
+                    YReverse = RightRockerReverseY ? 1 : 0,
                     Exchange = 0
                 };
 

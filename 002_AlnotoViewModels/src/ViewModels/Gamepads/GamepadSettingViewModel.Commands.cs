@@ -51,7 +51,7 @@ namespace Alnoto.ViewModels.Gamepads
                 if (FuncML == GamepadFuncType.Macro) GamepadKeyML = GamepadKeyType.FB;
                 if (FuncMR == GamepadFuncType.Macro) GamepadKeyMR = GamepadKeyType.SP;
                 
-                // ✅ 更新当前配置
+                // 更新当前配置
                 UpdateGamepadConfig();
                 
                 // configId is null when CurrentConfig is null, and then neither storage lookup
@@ -66,7 +66,7 @@ namespace Alnoto.ViewModels.Gamepads
                     ? GamepadConfigStorageService.Find(item => item.ConfigId == configId.Value && item.DeviceId == Device.DeviceMode) 
                     : null;
                 
-                // 🔧 关键修复：如果找不到，尝试查找 DeviceId 为 null 或空的配置（向后兼容旧数据）
+                // 如果找不到，尝试查找 DeviceId 为 null 或空的配置（向后兼容旧数据）
                 if (currentGamepadConfig == null && configId.HasValue)
                 {
                     // The fallback lookup only matches records for the same ConfigId whose
@@ -163,7 +163,7 @@ namespace Alnoto.ViewModels.Gamepads
                     .ToList();
 
                 // 先处理所有非宏槽位（清除操作）
-                var clearMacroTasks = desiredMacroInfos
+                var slotsToClear = desiredMacroInfos
                     .Where(m => m.Func != GamepadFuncType.Macro)
                     .Select(m => m.Index)
                     .ToList();
@@ -171,11 +171,11 @@ namespace Alnoto.ViewModels.Gamepads
                 // Every present slot whose function is not Macro has its device macro slot
                 // cleared. A slot set to Macro with no macro assigned is neither cleared nor
                 // written.
-                if (clearMacroTasks.Count > 0)
+                if (slotsToClear.Count > 0)
                 {
                     // Slots are cleared one at a time in list order, so device calls never
                     // overlap.
-                    foreach (var idx in clearMacroTasks)
+                    foreach (var idx in slotsToClear)
                     {
                         try 
                         {  
@@ -400,12 +400,10 @@ namespace Alnoto.ViewModels.Gamepads
                             // Both the Minus and OMinus slots use the single GamepadKeyMinus
                             // mapping. The slot's own type is passed so ConvertBackStartKeyValue
                             // can produce the value for that variant.
-                            byte minusConverted = ConvertBackStartKeyValue(GamepadKeyMinus, deviceKeyType);
-                            writeKeys[i] = minusConverted;
+                            writeKeys[i] = ConvertBackStartKeyValue(GamepadKeyMinus, deviceKeyType);
                             break;
                         case GamepadKeyType.Plus or GamepadKeyType.OPlus:
-                            byte plusConverted = ConvertBackStartKeyValue(GamepadKeyPlus, deviceKeyType);
-                            writeKeys[i] = plusConverted;
+                            writeKeys[i] = ConvertBackStartKeyValue(GamepadKeyPlus, deviceKeyType);
                             break;
                         
                         // M键处理
@@ -513,10 +511,6 @@ namespace Alnoto.ViewModels.Gamepads
                     {
                     }
                 }
-                
-                writeKeys = null;
-
-                writeKeys = null;
                 
                 // 写入自定义数据 - 带重试机制
                 byte[]? customData = null;
