@@ -199,11 +199,10 @@ namespace Alnoto.Infrastructure.Manager
                         byte vh  = data[payloadLen + 6 + 4];
                         byte vl  = data[payloadLen + 6 + 5];
                         byte vlfw = data[payloadLen + 6 + 6];
-                        GamepadFuncKind tmpFk;
                         // Removes both the kind and the task source, so the same seq cannot be
                         // completed twice. The tuple keeps the six bytes in report order, and
                         // ConnectDeviceAsync returns it as object.
-                        SeqMap.TryRemove(seqV, out tmpFk);
+                        SeqMap.TryRemove(seqV, out _);
                         TaskCompletionSource<object> tcsV;
                         if (ResultMap.TryRemove(seqV, out tcsV))
                             tcsV.SetResult(new Tuple<byte, byte, byte, byte, byte, byte>(ver0, ver1, ver2, vh, vl, vlfw));
@@ -303,9 +302,8 @@ namespace Alnoto.Infrastructure.Manager
                 // Feature data fits in one packet and is parsed straight from this segment.
                 case GamepadFuncKind.DeviceFeature:
                     {
-                        int tmpTrash;
-                        LengthMap.TryRemove(seq, out tmpTrash);
-                        IndexMap.TryRemove(seq, out tmpTrash);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
                         TaskCompletionSource<object> tcsDF;
                         if (ResultMap.TryRemove(seq, out tcsDF) && SeqMap.TryRemove(seq, out funcKind))
                         {
@@ -322,7 +320,6 @@ namespace Alnoto.Infrastructure.Manager
                         // Example with 3 packets: index 0 requests 1, index 1 requests 2, and
                         // index 2 decodes.
                         var index = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         // The LengthMap entry exists here because CheckPacketIndex added it on
                         // packet 0 and MigrateSeq carries it to each new seq.
                         if (index != LengthMap[seq] - 1)
@@ -342,8 +339,8 @@ namespace Alnoto.Infrastructure.Manager
 
                         // On the last packet the counters are dropped before decoding, so a
                         // failure below does not leave stale entries for this seq.
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         List<byte> dataList;
                         // Without collected data nothing completes the request, and the caller
@@ -388,7 +385,6 @@ namespace Alnoto.Infrastructure.Manager
                 case GamepadFuncKind.AfterKeyChange:
                     {
                         var index = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         if (index != LengthMap[seq] - 1)
                         {
                             IndexMap.TryUpdate(seq, index + 1, index);
@@ -398,8 +394,8 @@ namespace Alnoto.Infrastructure.Manager
                             break;
                         }
 
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq,  out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq,  out _);
 
                         List<byte> dataListAfter;
                         if (!DataMap.TryRemove(seq, out dataListAfter) || dataListAfter == null)
@@ -440,9 +436,8 @@ namespace Alnoto.Infrastructure.Manager
                 // case completes the write with true.
                 case GamepadFuncKind.WriteChangeKey:
                     {
-                        int tmpWk;
-                        LengthMap.TryRemove(seq, out tmpWk);
-                        IndexMap.TryRemove(seq, out tmpWk);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsWk;
                         if (!ResultMap.TryRemove(seq, out tcsWk) || !SeqMap.TryRemove(seq, out funcKind))
@@ -460,9 +455,8 @@ namespace Alnoto.Infrastructure.Manager
                 // value GetDeviceRockerAsync casts to DeviceRockerTriggerStruct?.
                 case GamepadFuncKind.DeviceRocker:
                     {
-                        int tmpRk;
-                        LengthMap.TryRemove(seq, out tmpRk);
-                        IndexMap.TryRemove(seq, out tmpRk);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
                         TaskCompletionSource<object> tcsRk;
                         if (ResultMap.TryRemove(seq, out tcsRk) && SeqMap.TryRemove(seq, out funcKind))
                         {
@@ -475,9 +469,8 @@ namespace Alnoto.Infrastructure.Manager
                 // Completes WriteDeviceRockerAsync with true; its reply payload is not inspected.
                 case GamepadFuncKind.WriteRocker:
                     {
-                        int tmpWr;
-                        LengthMap.TryRemove(seq, out tmpWr);
-                        IndexMap.TryRemove(seq, out tmpWr);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
                         TaskCompletionSource<object> tcsWr;
                         if (ResultMap.TryRemove(seq, out tcsWr) && SeqMap.TryRemove(seq, out funcKind))
                         {
@@ -490,9 +483,8 @@ namespace Alnoto.Infrastructure.Manager
                 // data.
                 case GamepadFuncKind.DeviceTrigger:
                     {
-                        int tmpDt;
-                        LengthMap.TryRemove(seq, out tmpDt);
-                        IndexMap.TryRemove(seq, out tmpDt);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
                         TaskCompletionSource<object> tcsDt;
                         if (ResultMap.TryRemove(seq, out tcsDt) && SeqMap.TryRemove(seq, out funcKind))
                         {
@@ -504,9 +496,8 @@ namespace Alnoto.Infrastructure.Manager
                 // Completes WriteDeviceTriggerAsync with true; its reply payload is not inspected.
                 case GamepadFuncKind.WriteTrigger:
                     {
-                        int tmpWt;
-                        LengthMap.TryRemove(seq, out tmpWt);
-                        IndexMap.TryRemove(seq, out tmpWt);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
                         TaskCompletionSource<object> tcsWt;
                         if (ResultMap.TryRemove(seq, out tcsWt) && SeqMap.TryRemove(seq, out funcKind))
                         {
@@ -520,7 +511,6 @@ namespace Alnoto.Infrastructure.Manager
                 case GamepadFuncKind.SupportTurbo:
                     {
                         var offset = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         if (offset != LengthMap[seq] - 1)
                         {
                             IndexMap.TryUpdate(seq, offset + 1, offset);
@@ -530,8 +520,8 @@ namespace Alnoto.Infrastructure.Manager
                             break;
                         }
 
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         List<byte> dataListST;
                         if (!DataMap.TryRemove(seq, out dataListST) || dataListST == null)
@@ -563,7 +553,6 @@ namespace Alnoto.Infrastructure.Manager
                 case GamepadFuncKind.CurrentTurbo:
                     {
                         var offset = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         if (offset != LengthMap[seq] - 1)
                         {
                             IndexMap.TryUpdate(seq, offset + 1, offset);
@@ -573,8 +562,8 @@ namespace Alnoto.Infrastructure.Manager
                             break;
                         }
 
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         List<byte> dataListCt;
                         if (!DataMap.TryRemove(seq, out dataListCt) || dataListCt == null)
@@ -606,9 +595,8 @@ namespace Alnoto.Infrastructure.Manager
                 // packet.
                 case GamepadFuncKind.WriteTurbo:
                     {
-                        int tmpWtn;
-                        LengthMap.TryRemove(seq, out tmpWtn);
-                        IndexMap.TryRemove(seq, out tmpWtn);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsWtn;
                         if (!ResultMap.TryRemove(seq, out tcsWtn) || !SeqMap.TryRemove(seq, out funcKind))
@@ -624,9 +612,8 @@ namespace Alnoto.Infrastructure.Manager
                 // a parse failure leaves the caller to time out.
                 case GamepadFuncKind.DeviceMotor:
                     {
-                        int tmpDm;
-                        LengthMap.TryRemove(seq, out tmpDm);
-                        IndexMap.TryRemove(seq, out tmpDm);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsDm;
                         if (!ResultMap.TryRemove(seq, out tcsDm) || !SeqMap.TryRemove(seq, out funcKind))
@@ -643,9 +630,8 @@ namespace Alnoto.Infrastructure.Manager
                 // Completes WriteDeviceMotorAsync with true; its reply payload is not inspected.
                 case GamepadFuncKind.WriteMotor:
                     {
-                        int tmpWmt;
-                        LengthMap.TryRemove(seq, out tmpWmt);
-                        IndexMap.TryRemove(seq, out tmpWmt);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsWmt;
                         if (!ResultMap.TryRemove(seq, out tcsWmt) || !SeqMap.TryRemove(seq, out funcKind))
@@ -662,9 +648,8 @@ namespace Alnoto.Infrastructure.Manager
                 // GetDeviceLamplightAsync casts.
                 case GamepadFuncKind.DeviceLamplight:
                     {
-                        int tmpDl;
-                        LengthMap.TryRemove(seq, out tmpDl);
-                        IndexMap.TryRemove(seq, out tmpDl);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsDl;
                         if (!ResultMap.TryRemove(seq, out tcsDl) || !SeqMap.TryRemove(seq, out funcKind))
@@ -682,9 +667,8 @@ namespace Alnoto.Infrastructure.Manager
                 // inspected.
                 case GamepadFuncKind.WriteLamplight:
                     {
-                        int tmpWl;
-                        LengthMap.TryRemove(seq, out tmpWl);
-                        IndexMap.TryRemove(seq, out tmpWl);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsWl;
                         if (!ResultMap.TryRemove(seq, out tcsWl) || !SeqMap.TryRemove(seq, out funcKind))
@@ -700,9 +684,8 @@ namespace Alnoto.Infrastructure.Manager
                 // Completes WriteDeviceResetFactory with true; its reply payload is not inspected.
                 case GamepadFuncKind.ResetFactory:
                     {
-                        int tmpRf;
-                        LengthMap.TryRemove(seq, out tmpRf);
-                        IndexMap.TryRemove(seq, out tmpRf);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsRf;
                         if (!ResultMap.TryRemove(seq, out tcsRf) || !SeqMap.TryRemove(seq, out funcKind))
@@ -718,9 +701,8 @@ namespace Alnoto.Infrastructure.Manager
                 // the reply.
                 case GamepadFuncKind.EnterTestMode:
                     {
-                        int tmpEt;
-                        LengthMap.TryRemove(seq, out tmpEt);
-                        IndexMap.TryRemove(seq, out tmpEt);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsEt;
                         if (!ResultMap.TryRemove(seq, out tcsEt) || !SeqMap.TryRemove(seq, out funcKind))
@@ -736,9 +718,8 @@ namespace Alnoto.Infrastructure.Manager
                 // the reply.
                 case GamepadFuncKind.ExitTestMode:
                     {
-                        int tmpXt;
-                        LengthMap.TryRemove(seq, out tmpXt);
-                        IndexMap.TryRemove(seq, out tmpXt);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsXt;
                         if (!ResultMap.TryRemove(seq, out tcsXt) || !SeqMap.TryRemove(seq, out funcKind))
@@ -756,7 +737,6 @@ namespace Alnoto.Infrastructure.Manager
                 case GamepadFuncKind.CustomData:
                     {
                         var offset = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         if (offset != LengthMap[seq] - 1)
                         {            
                              // 继续分包读取
@@ -768,8 +748,8 @@ namespace Alnoto.Infrastructure.Manager
                         }
                         
                         // 所有数据读取完毕
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                          List<byte> dl;
                          if (!DataMap.TryRemove(seq, out dl) || dl == null)
@@ -807,9 +787,8 @@ namespace Alnoto.Infrastructure.Manager
                 // Completes WriteDeviceCustomDataAsync with true once the device answers.
                 case GamepadFuncKind.WriteCustomData:
                     {
-                        int tmpWcd;
-                        LengthMap.TryRemove(seq, out tmpWcd);
-                        IndexMap.TryRemove(seq, out tmpWcd);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         TaskCompletionSource<object> tcsWcd;
                         if (!ResultMap.TryRemove(seq, out tcsWcd) || !SeqMap.TryRemove(seq, out funcKind))
@@ -826,7 +805,6 @@ namespace Alnoto.Infrastructure.Manager
                 case GamepadFuncKind.GetDeviceSupportMacroList:
                     {
                         var offset = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         if (offset != LengthMap[seq] - 1)
                         {
                             IndexMap.TryUpdate(seq, offset + 1, offset);
@@ -836,8 +814,8 @@ namespace Alnoto.Infrastructure.Manager
                             break;
                         }
 
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         List<byte> dl;
                         if (!DataMap.TryRemove(seq, out dl) || dl == null)
@@ -866,7 +844,6 @@ namespace Alnoto.Infrastructure.Manager
                 case GamepadFuncKind.GetDeviceSupportStepList:
                     {
                         var offset = CheckPacketIndex(seq, segment, length, type);
-                        int tmpLen;
                         if (offset != LengthMap[seq] - 1)
                         {
                             IndexMap.TryUpdate(seq, offset + 1, offset);
@@ -876,8 +853,8 @@ namespace Alnoto.Infrastructure.Manager
                             break;
                         }
 
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         List<byte> dl;
                         if (!DataMap.TryRemove(seq, out dl) || dl == null)
@@ -911,7 +888,6 @@ namespace Alnoto.Infrastructure.Manager
                         // the reply was classified as; the type only affects how the total length
                         // is read from packet 0.
                         var offset = CheckPacketIndex(seq, segment, length, 1);
-                        int tmpLen;
 
                         int macroNumber;
                         switch (funcKind)
@@ -938,8 +914,8 @@ namespace Alnoto.Infrastructure.Manager
                             break;
                         }
 
-                        LengthMap.TryRemove(seq, out tmpLen);
-                        IndexMap.TryRemove(seq, out tmpLen);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
 
                         List<byte> dl;
                         if (!DataMap.TryRemove(seq, out dl) || dl == null)
@@ -967,9 +943,8 @@ namespace Alnoto.Infrastructure.Manager
 
                 case GamepadFuncKind.WriteDeviceMacroData:
                     {
-                        int tmpWmd;
-                        LengthMap.TryRemove(seq, out tmpWmd);
-                        IndexMap.TryRemove(seq, out tmpWmd);
+                        LengthMap.TryRemove(seq, out _);
+                        IndexMap.TryRemove(seq, out _);
                         TaskCompletionSource<object> tcsWmd;
                         if (ResultMap.TryRemove(seq, out tcsWmd) && SeqMap.TryRemove(seq, out funcKind))
                         {
@@ -1023,9 +998,8 @@ namespace Alnoto.Infrastructure.Manager
             {
                 case GamepadFuncKind.DeviceBattery:
                 {
-                    int tmpDbat;
-                    LengthMap.TryRemove(seq, out tmpDbat);
-                    IndexMap.TryRemove(seq, out tmpDbat);
+                    LengthMap.TryRemove(seq, out _);
+                    IndexMap.TryRemove(seq, out _);
                     TaskCompletionSource<object> tcsBat;
                     if (ResultMap.TryRemove(seq, out tcsBat) && SeqMap.TryRemove(seq, out funcKind))
                     {
@@ -1040,9 +1014,8 @@ namespace Alnoto.Infrastructure.Manager
 
                 case GamepadFuncKind.SensorCalibrationKey:
                 {
-                    int tmpSck;
-                    LengthMap.TryRemove(seq, out tmpSck);
-                    IndexMap.TryRemove(seq, out tmpSck);
+                    LengthMap.TryRemove(seq, out _);
+                    IndexMap.TryRemove(seq, out _);
                     TaskCompletionSource<object> tcsSck;
                     if (ResultMap.TryRemove(seq, out tcsSck) && SeqMap.TryRemove(seq, out funcKind))
                     {
@@ -1056,9 +1029,8 @@ namespace Alnoto.Infrastructure.Manager
 
                 case GamepadFuncKind.EnterSensorCalibration:
                 {
-                    int tmpEsc;
-                    LengthMap.TryRemove(seq, out tmpEsc);
-                    IndexMap.TryRemove(seq, out tmpEsc);
+                    LengthMap.TryRemove(seq, out _);
+                    IndexMap.TryRemove(seq, out _);
                     TaskCompletionSource<object> tcsEsc;
                     if (ResultMap.TryRemove(seq, out tcsEsc) && SeqMap.TryRemove(seq, out funcKind))
                     {
@@ -1122,15 +1094,11 @@ namespace Alnoto.Infrastructure.Manager
                     // Removes the expired attempt before retrying. OnReport falls back to any
                     // pending GetVersion seq, so a late reply to this attempt can still complete
                     // the next one.
-                    GamepadFuncKind fkTmp;
-                    SeqMap.TryRemove(seqSource.Seq, out fkTmp);
-                    TaskCompletionSource<object> tcsTmp;
-                    ResultMap.TryRemove(seqSource.Seq, out tcsTmp);
-                    int tmpIdx;
-                    IndexMap.TryRemove(seqSource.Seq, out tmpIdx);
-                    LengthMap.TryRemove(seqSource.Seq, out tmpIdx);
-                    List<byte> dataTmp;
-                    DataMap.TryRemove(seqSource.Seq, out dataTmp);
+                    SeqMap.TryRemove(seqSource.Seq, out _);
+                    ResultMap.TryRemove(seqSource.Seq, out _);
+                    IndexMap.TryRemove(seqSource.Seq, out _);
+                    LengthMap.TryRemove(seqSource.Seq, out _);
+                    DataMap.TryRemove(seqSource.Seq, out _);
                 }
             }
             return null;
@@ -1631,15 +1599,11 @@ namespace Alnoto.Infrastructure.Manager
             var seq = seqSource.Seq;
             if (!sent)
             {
-                TaskCompletionSource<object> tcsTmp;
-                ResultMap.TryRemove(seq, out tcsTmp);
-                GamepadFuncKind fkTmp;
-                SeqMap.TryRemove(seq, out fkTmp);
-                int tmpRgIdx;
-                IndexMap.TryRemove(seq, out tmpRgIdx);
-                LengthMap.TryRemove(seq, out tmpRgIdx);
-                List<byte> dTmp;
-                DataMap.TryRemove(seq, out dTmp);
+                ResultMap.TryRemove(seq, out _);
+                SeqMap.TryRemove(seq, out _);
+                IndexMap.TryRemove(seq, out _);
+                LengthMap.TryRemove(seq, out _);
+                DataMap.TryRemove(seq, out _);
 
                 // Faulting the source makes CheckTaskTimeoutAsync return false immediately, so the
                 // await at the end throws DeviceException instead of a timeout.
@@ -1738,14 +1702,11 @@ namespace Alnoto.Infrastructure.Manager
             // timeout. On success nothing more happens here; the reply arrives through OnReport.
             if (!SendDeviceData(deviceData, newSeq))
             {
-                int tmp;
-                LengthMap.TryRemove(newSeq, out tmp);
-                IndexMap.TryRemove(newSeq, out tmp);
-                List<byte> dTmp;
-                DataMap.TryRemove(newSeq, out dTmp);
+                LengthMap.TryRemove(newSeq, out _);
+                IndexMap.TryRemove(newSeq, out _);
+                DataMap.TryRemove(newSeq, out _);
                 TaskCompletionSource<object> tcs;
-                GamepadFuncKind fk;
-                if (ResultMap.TryRemove(newSeq, out tcs) && SeqMap.TryRemove(newSeq, out fk))
+                if (ResultMap.TryRemove(newSeq, out tcs) && SeqMap.TryRemove(newSeq, out _))
                 {
                     tcs.SetResult(null);
                 }
@@ -1812,14 +1773,12 @@ namespace Alnoto.Infrastructure.Manager
                         {
                             SeqMap[newSeq] = movedKind;
                         }
-                        int tmp;
-                        IndexMap.TryRemove(lastSeq, out tmp);
+                        IndexMap.TryRemove(lastSeq, out _);
                         // Reset to 0 so that CheckPacketIndex treats the first reply packet as
                         // packet 0.
                         IndexMap[newSeq] = 0;
-                        LengthMap.TryRemove(lastSeq, out tmp);
-                        List<byte> dTmp;
-                        DataMap.TryRemove(lastSeq, out dTmp);
+                        LengthMap.TryRemove(lastSeq, out _);
+                        DataMap.TryRemove(lastSeq, out _);
                         // Tells GetResultAsync which seq to clean up on timeout or failure.
                         seqSource.Seq = newSeq;
                     }
@@ -1860,8 +1819,7 @@ namespace Alnoto.Infrastructure.Manager
                         {
                             if (!HidDevice.Write(data))
                             {
-                                TaskCompletionSource<bool> tmp;
-                                AckMap.TryRemove(currentSeq, out tmp);
+                                AckMap.TryRemove(currentSeq, out _);
                                 return false;
                             }
                         }
@@ -1869,21 +1827,17 @@ namespace Alnoto.Infrastructure.Manager
                         {
                             if (!HidDevice.Write(data))
                             {
-                                TaskCompletionSource<bool> tmp;
-                                AckMap.TryRemove(currentSeq, out tmp);
+                                AckMap.TryRemove(currentSeq, out _);
                                 return false;
                             }
                         }
 
                         var timeoutTask = Task.Delay(TimeSpan.FromSeconds(5));
                         var completedTask = await Task.WhenAny(ackTcs.Task, timeoutTask);
-                        {
-                            TaskCompletionSource<bool> tmp;
-                            // The ack entry is removed whether the ack came or the wait timed out,
-                            // so a late ack finds nothing and falls through to the SeqMap check in
-                            // OnReport.
-                            AckMap.TryRemove(currentSeq, out tmp);
-                        }
+                        // The ack entry is removed whether the ack came or the wait timed out,
+                        // so a late ack finds nothing and falls through to the SeqMap check in
+                        // OnReport.
+                        AckMap.TryRemove(currentSeq, out _);
                         if (completedTask != timeoutTask)
                             { ackReceived = true; break; }
                     }
@@ -1916,10 +1870,8 @@ namespace Alnoto.Infrastructure.Manager
             // Seqs repeat after 255 allocations, so any length or data left on a reused seq is
             // cleared and the index restarts at 0 before the new request starts.
             IndexMap[seq] = 0;
-            int tmp;
-            LengthMap.TryRemove(seq, out tmp);
-            List<byte> dTmp;
-            DataMap.TryRemove(seq, out dTmp);
+            LengthMap.TryRemove(seq, out _);
+            DataMap.TryRemove(seq, out _);
 
             //创建taskSource对象
             var taskSource = new TaskCompletionSource<object>();
@@ -1944,17 +1896,12 @@ namespace Alnoto.Infrastructure.Manager
 
             if (completedTask == timeoutTask)
             {
-                TaskCompletionSource<object> tcsTmp;
-                ResultMap.TryRemove(seq, out tcsTmp);
-                GamepadFuncKind fkTmp;
-                SeqMap.TryRemove(seq, out fkTmp);
-                int tmpIdx;
-                IndexMap.TryRemove(seq, out tmpIdx);
-                LengthMap.TryRemove(seq, out tmpIdx);
-                List<byte> dataTmp;
-                DataMap.TryRemove(seq, out dataTmp);
-                TaskCompletionSource<bool> ackTmp;
-                AckMap.TryRemove(seq, out ackTmp);
+                ResultMap.TryRemove(seq, out _);
+                SeqMap.TryRemove(seq, out _);
+                IndexMap.TryRemove(seq, out _);
+                LengthMap.TryRemove(seq, out _);
+                DataMap.TryRemove(seq, out _);
+                AckMap.TryRemove(seq, out _);
                 return true;
             }
             return false;
