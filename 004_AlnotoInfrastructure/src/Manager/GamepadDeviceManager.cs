@@ -460,8 +460,8 @@ namespace Alnoto.Infrastructure.Manager
                         TaskCompletionSource<object> tcsRk;
                         if (ResultMap.TryRemove(seq, out tcsRk) && SeqMap.TryRemove(seq, out funcKind))
                         {
-                            var strick = GamepadInterop.receiveRockerData(segment, length);
-                            tcsRk.SetResult(strick);
+                            var rockerData = GamepadInterop.receiveRockerData(segment, length);
+                            tcsRk.SetResult(rockerData);
                         }
 
                         break;
@@ -488,8 +488,8 @@ namespace Alnoto.Infrastructure.Manager
                         TaskCompletionSource<object> tcsDt;
                         if (ResultMap.TryRemove(seq, out tcsDt) && SeqMap.TryRemove(seq, out funcKind))
                         {
-                            var strick = GamepadInterop.receiveTriggerData(segment, length);
-                            tcsDt.SetResult(strick);
+                            var triggerData = GamepadInterop.receiveTriggerData(segment, length);
+                            tcsDt.SetResult(triggerData);
                         }
                         break;
                     }
