@@ -1347,11 +1347,11 @@ namespace Alnoto.Infrastructure.Manager
                 await Task.Run(() =>
                 {
                     if (_xviLib == null) return;
-                    foreach (var (btn, type) in new[] { ((byte)1, (byte)1), ((byte)2, (byte)2), ((byte)3, (byte)3), ((byte)4, (byte)4), ((byte)5, (byte)5) })
+                    foreach (var (btn, type) in new[] { (XviDataMapper.BUTTON_LEFT, XviDataMapper.BUTTON_LEFT), (XviDataMapper.BUTTON_RIGHT, XviDataMapper.BUTTON_RIGHT), (XviDataMapper.BUTTON_MIDDLE, XviDataMapper.BUTTON_MIDDLE), (XviDataMapper.BUTTON_BACKWARD, XviDataMapper.BUTTON_BACKWARD), (XviDataMapper.BUTTON_FORWARD, XviDataMapper.BUTTON_FORWARD) })
                     {
                         var data = new byte[255];
                         data[0] = type;
-                        _xviLib.SetButton(1, btn, 1, data, 1);
+                        _xviLib.SetButton(1, btn, XviDataMapper.FUNC_BUTTON_CODE, data, 1);
                     }
                 });
             }
@@ -1419,11 +1419,11 @@ namespace Alnoto.Infrastructure.Manager
                     byte state = 1;
                     switch (type)
                     {
-                        case 3: _xviLib.SetMotionSync(state, (byte)(value1 & 0xFF)); _xviLib.MySleep(30); break;
-                        case 4: _xviLib.SetAngleSnap(state, (byte)(value1 & 0xFF)); _xviLib.MySleep(30); break;
-                        case 6: _xviLib.SetRippleControl(state, (byte)(value1 & 0xFF)); _xviLib.MySleep(30); break;
-                        case 7: byte lod = (byte)(value1 & 0xFF); _xviLib.SetLOD(state, ref lod); _xviLib.MySleep(30); break;
-                        case 21: byte debounce = (byte)(value1 & 0xFF); _xviLib.SetDebounceTime(ref state, ref debounce); _xviLib.MySleep(30); break;
+                        case XviDataMapper.PARAM_MOTION_SYNC: _xviLib.SetMotionSync(state, (byte)(value1 & 0xFF)); _xviLib.MySleep(30); break;
+                        case XviDataMapper.PARAM_ANGLE_SNAP: _xviLib.SetAngleSnap(state, (byte)(value1 & 0xFF)); _xviLib.MySleep(30); break;
+                        case XviDataMapper.PARAM_RIPPLE_CONTROL: _xviLib.SetRippleControl(state, (byte)(value1 & 0xFF)); _xviLib.MySleep(30); break;
+                        case XviDataMapper.PARAM_LOD: byte lod = (byte)(value1 & 0xFF); _xviLib.SetLOD(state, ref lod); _xviLib.MySleep(30); break;
+                        case XviDataMapper.PARAM_DEBOUNCE_TIME: byte debounce = (byte)(value1 & 0xFF); _xviLib.SetDebounceTime(ref state, ref debounce); _xviLib.MySleep(30); break;
                         default:
                             // Generic bare set: 0xB0, type, value1, value2
                             byte[] setData = new byte[65];
@@ -1457,11 +1457,11 @@ namespace Alnoto.Infrastructure.Manager
                     var result = new XviPerfParamResult();
                     switch (type)
                     {
-                        case 3: { byte v = 0; _xviLib.GetMotionSync(state, ref v); result.V1 = v; break; }
-                        case 4: { byte v = 0; _xviLib.GetAngleSnap(state, ref v); result.V1 = v; break; }
-                        case 6: { byte v = 0; _xviLib.GetRippleControl(state, ref v); result.V1 = v; break; }
-                        case 7: result.V1 = _xviLib.GetLOD(state); break;
-                        case 21: { byte v = 0; _xviLib.GetDebounceTime(1, ref v); result.V1 = v; break; }
+                        case XviDataMapper.PARAM_MOTION_SYNC: { byte v = 0; _xviLib.GetMotionSync(state, ref v); result.V1 = v; break; }
+                        case XviDataMapper.PARAM_ANGLE_SNAP: { byte v = 0; _xviLib.GetAngleSnap(state, ref v); result.V1 = v; break; }
+                        case XviDataMapper.PARAM_RIPPLE_CONTROL: { byte v = 0; _xviLib.GetRippleControl(state, ref v); result.V1 = v; break; }
+                        case XviDataMapper.PARAM_LOD: result.V1 = _xviLib.GetLOD(state); break;
+                        case XviDataMapper.PARAM_DEBOUNCE_TIME: { byte v = 0; _xviLib.GetDebounceTime(1, ref v); result.V1 = v; break; }
                         default:
                             byte[] reqData = new byte[65];
                             reqData[0] = 0xB1;
@@ -1490,13 +1490,13 @@ namespace Alnoto.Infrastructure.Manager
                     if (_xviLib == null) return;
                     if (type == 4)
                     {
-                        byte usageHighT = 16;
+                        byte functionType = XviDataMapper.FUNC_MACRO_I;
                         if (data.Length >= 3)
                         {
-                            var devV4 = data[2];
-                            if (devV4 == 1) usageHighT = 18;
-                            else if (devV4 == 2) usageHighT = 17;
-                            else usageHighT = 16;
+                            var actionType = data[2];
+                            if (actionType == 1) functionType = XviDataMapper.FUNC_MACRO_III;
+                            else if (actionType == 2) functionType = XviDataMapper.FUNC_MACRO_II;
+                            else functionType = XviDataMapper.FUNC_MACRO_I;
                         }
                         var tempData = new byte[255];
                         var a0 = data.Length > 0 ? data[0] : (byte)0;
@@ -1504,7 +1504,7 @@ namespace Alnoto.Infrastructure.Manager
                         tempData[0] = a0;
                         tempData[1] = a1;
                         byte dataType, keyLength;
-                        if (usageHighT == 16)
+                        if (functionType == XviDataMapper.FUNC_MACRO_I)
                         {
                             dataType = 1;
                             var actionTypeV = data.Length >= 3 ? data[2] : (byte)0;
@@ -1518,7 +1518,7 @@ namespace Alnoto.Infrastructure.Manager
                         {
                             keyLength = 2;
                         }
-                        _xviLib.SetButton(1, keyIndex, usageHighT, tempData, keyLength);
+                        _xviLib.SetButton(1, keyIndex, functionType, tempData, keyLength);
                         return;
                     }
                     var tempData2 = new byte[255];
