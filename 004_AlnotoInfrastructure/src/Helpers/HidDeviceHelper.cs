@@ -41,7 +41,7 @@ namespace Alnoto.Infrastructure.Helpers
                 short numberOutputDataIndices = (short)parameter[7];
 
                 // 获取与厂商和产品匹配的所有设备
-                var filteredDevices = HidDevices.Enumerate((int)vendorId, (int)productId).ToList();
+                var filteredDevices = HidDevices.Enumerate(vendorId, productId).ToList();
 
                 // 筛选具体设备
                 var filteredDeviceList = filteredDevices

@@ -110,7 +110,7 @@ namespace Alnoto.Infrastructure.Helpers
             for (int i = 0; i < dpiSet.Length; i++)
             {
                 ushort actualBe = dpiSet[i].DpiValue;
-                ushort swapped = (ushort)((ushort)((actualBe >> 8) | (actualBe & 0xFF) << 8));
+                ushort swapped = (ushort)((actualBe >> 8) | (actualBe & 0xFF) << 8);
                 ushort count = (ushort)(swapped * dpiStep);
                 stageData[i * 2] = count;
                 stageData[i * 2 + 1] = count;
@@ -126,7 +126,7 @@ namespace Alnoto.Infrastructure.Helpers
         public static MouseDpiValue ConvertXviDpiToMouseDpiValue(uint dpiValue, int dpiStep, byte colorIndex = 0, uint color = 0)
         {
             ushort count = (ushort)(dpiValue / (uint)dpiStep);
-            ushort swapped = (ushort)((ushort)((count >> 8) | (count & 0xFF) << 8));
+            ushort swapped = (ushort)((count >> 8) | (count & 0xFF) << 8);
             return new MouseDpiValue
             {
                 DpiValue = swapped,

@@ -1189,7 +1189,7 @@ namespace Alnoto.Infrastructure.Manager
                         }
                         else
                         {
-                            batteryPercent = (int)batteryVal;
+                            batteryPercent = batteryVal;
                         }
                     }
                 }
@@ -1394,7 +1394,7 @@ namespace Alnoto.Infrastructure.Manager
                     byte pollingInfo = 0;
                     _xviLib.GetPollingInfo(1, ref pollingInfo);
                     if (pollingInfo == 0) pollingInfo = 1;
-                    result = (uint)pollingInfo;
+                    result = pollingInfo;
                 });
                 return result;
             }
