@@ -323,11 +323,11 @@ namespace Alnoto.Infrastructure.Helpers
         {
             switch (buttonId)
             {
-                case BUTTON_LEFT: return 0x1;
-                case BUTTON_RIGHT: return 0x2;
-                case BUTTON_MIDDLE: return 0x3;
-                case BUTTON_BACKWARD: return 0x4;
-                case BUTTON_FORWARD: return 0x5;
+                case BUTTON_LEFT: return BUTTON_LEFT;
+                case BUTTON_RIGHT: return BUTTON_RIGHT;
+                case BUTTON_MIDDLE: return BUTTON_MIDDLE;
+                case BUTTON_BACKWARD: return BUTTON_BACKWARD;
+                case BUTTON_FORWARD: return BUTTON_FORWARD;
                 default: return 0x0;
             }
         }
@@ -340,11 +340,11 @@ namespace Alnoto.Infrastructure.Helpers
         {
             switch (buttonId)
             {
-                case 0x1: return 0x1;
-                case 0x2: return 0x2;
-                case 0x3: return 0x4;
-                case 0x4: return 0x8;
-                case 0x5: return 0x10;
+                case BUTTON_LEFT: return 0x1;
+                case BUTTON_RIGHT: return 0x2;
+                case BUTTON_MIDDLE: return 0x4;
+                case BUTTON_BACKWARD: return 0x8;
+                case BUTTON_FORWARD: return 0x10;
                 default: return 0x0;
             }
         }
