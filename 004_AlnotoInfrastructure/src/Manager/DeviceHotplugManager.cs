@@ -20,12 +20,12 @@ namespace Alnoto.Infrastructure.Manager
 
         public void RegisterDevice(int[] deviceVendors)
         {
-            MouseInterop.HotplugCallback hotPlugMsg = OnHotPlugMessageReceived;
+            MouseInterop.HotplugCallback callback = OnHotPlugMessageReceived;
             // A Normal GCHandle keeps the delegate reachable so native code does not call a
             // collected one.
-            _hotplugHandle = GCHandle.Alloc(hotPlugMsg);
+            _hotplugHandle = GCHandle.Alloc(callback);
 
-            MouseInterop.SetHotplugCallback(deviceVendors, deviceVendors.Length, hotPlugMsg);
+            MouseInterop.SetHotplugCallback(deviceVendors, deviceVendors.Length, callback);
         }
 
         protected internal void OnHotPlugMessageReceived(string message)

@@ -1366,16 +1366,16 @@ namespace Alnoto.Infrastructure.Manager
                 await Task.Run(() =>
                 {
                     if (_xviLib == null) return;
-                    var bufL = new byte[2 + stageNum * 4];
-                    bufL[0] = 1; bufL[1] = stageNum;
+                    var stageInfo = new byte[2 + stageNum * 4];
+                    stageInfo[0] = 1; stageInfo[1] = stageNum;
                     for (int i = 0; i < stageNum && i * 2 + 1 < stageData.Length; i++)
                     {
                         var x = stageData[i * 2]; var y = stageData[i * 2 + 1];
-                        var o = 2 + i * 4;
-                        bufL[o] = (byte)(x >> 8); bufL[o + 1] = (byte)(x & 0xFF);
-                        bufL[o + 2] = (byte)(y >> 8); bufL[o + 3] = (byte)(y & 0xFF);
+                        var offset = 2 + i * 4;
+                        stageInfo[offset] = (byte)(x >> 8); stageInfo[offset + 1] = (byte)(x & 0xFF);
+                        stageInfo[offset + 2] = (byte)(y >> 8); stageInfo[offset + 3] = (byte)(y & 0xFF);
                     }
-                    _xviLib.SetDPIStageInfo(bufL, bufL.Length);
+                    _xviLib.SetDPIStageInfo(stageInfo, stageInfo.Length);
                     _xviLib.SetActiveDPI(1, stageActive);
                 });
             }
@@ -1499,10 +1499,8 @@ namespace Alnoto.Infrastructure.Manager
                             else functionType = XviDataMapper.FUNC_MACRO_I;
                         }
                         var tempData = new byte[255];
-                        var a0 = data.Length > 0 ? data[0] : (byte)0;
-                        var a1 = data.Length > 1 ? data[1] : (byte)0;
-                        tempData[0] = a0;
-                        tempData[1] = a1;
+                        tempData[0] = data.Length > 0 ? data[0] : (byte)0;
+                        tempData[1] = data.Length > 1 ? data[1] : (byte)0;
                         byte dataType, keyLength;
                         if (functionType == XviDataMapper.FUNC_MACRO_I)
                         {
@@ -1521,9 +1519,9 @@ namespace Alnoto.Infrastructure.Manager
                         _xviLib.SetButton(1, keyIndex, functionType, tempData, keyLength);
                         return;
                     }
-                    var tempData2 = new byte[255];
-                    Array.Copy(data, tempData2, Math.Min(data.Length, 255));
-                    _xviLib.SetButton(1, keyIndex, type, tempData2, (byte)Math.Min(data.Length, 255));
+                    var buttonData = new byte[255];
+                    Array.Copy(data, buttonData, Math.Min(data.Length, 255));
+                    _xviLib.SetButton(1, keyIndex, type, buttonData, (byte)Math.Min(data.Length, 255));
                 });
             }
             finally { _xviLock.Release(); }
