@@ -22,7 +22,7 @@ namespace Alnoto.Infrastructure.Helpers
         /// </summary>
         public static List<HidDevice> LoadConnectedDevices(List<int[]> parameters)
         {
-            List<HidDevice> loadedMouseList = new List<HidDevice>();
+            List<HidDevice> connectedDevices = new List<HidDevice>();
 
             // Enumeration runs once per signature, and nothing is de-duplicated, so a device that
             // matches two signatures is added twice.
@@ -54,9 +54,9 @@ namespace Alnoto.Infrastructure.Helpers
                     .ToList();
 
                 // 将符合条件的设备添加到最终结果列表
-                loadedMouseList.AddRange(filteredDeviceList);
+                connectedDevices.AddRange(filteredDeviceList);
             }
-            return loadedMouseList;
+            return connectedDevices;
         }
 
         public static bool CompareHID(string hid1, string hid2)
