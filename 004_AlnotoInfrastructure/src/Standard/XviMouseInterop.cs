@@ -79,7 +79,7 @@ public class XviMouseInterop
     public const byte PARAM_BATTERY = 9;
 
     /// <summary>
-    /// Indica que el tipo de parámetro es leer el vid y pid del dispositivo
+    /// Constant field indicating the parameter type is reading the vid and pid of the device
     /// </summary>
     public const byte PARAM_PID_VID = 16;
 
