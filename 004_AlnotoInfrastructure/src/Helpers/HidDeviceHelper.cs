@@ -22,7 +22,7 @@ namespace Alnoto.Infrastructure.Helpers
         /// </summary>
         public static List<HidDevice> LoadConnectedDevices(List<int[]> parameters)
         {
-            List<HidDevice> loadedMouseList = new List<HidDevice>();
+            List<HidDevice> connectedDevices = new List<HidDevice>();
 
             // Enumeration runs once per signature, and nothing is de-duplicated, so a device that
             // matches two signatures is added twice.
@@ -41,7 +41,7 @@ namespace Alnoto.Infrastructure.Helpers
                 short numberOutputDataIndices = (short)parameter[7];
 
                 // 获取与厂商和产品匹配的所有设备
-                var filteredDevices = HidDevices.Enumerate((int)vendorId, (int)productId).ToList();
+                var filteredDevices = HidDevices.Enumerate(vendorId, productId).ToList();
 
                 // 筛选具体设备
                 var filteredDeviceList = filteredDevices
@@ -54,9 +54,9 @@ namespace Alnoto.Infrastructure.Helpers
                     .ToList();
 
                 // 将符合条件的设备添加到最终结果列表
-                loadedMouseList.AddRange(filteredDeviceList);
+                connectedDevices.AddRange(filteredDeviceList);
             }
-            return loadedMouseList;
+            return connectedDevices;
         }
 
         public static bool CompareHID(string hid1, string hid2)
