@@ -9,9 +9,7 @@
  */
 using System;
 // 使用 XInput 1.4 版本
-using static Alnoto.Infrastructure.Helpers.GamepadControlHelper;
 using System.Runtime.InteropServices;
-using HidLibrary;
 
 namespace Alnoto.Infrastructure.Helpers
 {

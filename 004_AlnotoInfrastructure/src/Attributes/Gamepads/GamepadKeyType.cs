@@ -203,7 +203,7 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         R3D_LEFT,
         R3D_RIGHT,
         /// <summary>
-        /// Keys the shared part (005) names that the members above lack. Their device codes are not
+        /// Keys the shared controls and loader name that the members above lack. Their device codes are not
         /// known here, so they take the free codes after R3D_RIGHT (119 to 132) and clash with no
         /// key above. Minus2 and Plus2 are the device's second codes for Minus and Plus; FnCombo is
         /// its second code for Fn.
@@ -222,12 +222,12 @@ namespace Alnoto.Infrastructure.Attributes.Gamepads
         MouseWheelLeft,
         MouseWheelRight,
         FnCombo,
-        // Names of GamepadSettingViewModel (002): keys the members above lack (M7/M8 take the codes after M6, the rest free codes), then aliases.
+        // Names of GamepadSettingViewModel: keys the members above lack (M7/M8 take the codes after M6, the rest free codes), then aliases.
         M13, M14, M15, M16, G1, G2, G3, G4, HidC1 = 143, HidC2, Mouse, HidCount, M7 = 109, M8 = 110,
         Null = Default, Common = Default, SELECT = Select, RockerKeyL = L3, RockerKeyR = R3,
         RockerD = Down, RockerU = Up, RockerR = Right, RockerL = Left, D4 = Down, U4 = Up, JoyUp = Up, JoyDown = Down, JoyLeft = Left, JoyRight = Right,
         JoyLKey = ML, JoyRKey = MR, FB = ML, SP = MR, OMinus = Minus2, OPlus = Plus2,
-        // Names the gamepad screens (002) use for keys above.
+        // Names the gamepad screens use for keys above.
         LB = L1, RB = R1, LT = L2, RT = R2, START = Start,
         // GamepadConfigViewModel's names (Rocker* by the loader's turbo list; RockerL3/R3 and *ROKER are the sticks).
         Disabled = Default, ArrowKeyUp = Up, ArrowKeyDown = Down, ArrowKeyLeft = Left, ArrowKeyRight = Right,
