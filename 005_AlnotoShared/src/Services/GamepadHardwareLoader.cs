@@ -904,9 +904,9 @@ public class GamepadHardwareLoader : IGamepadHardwareLoader
         }
 
         // 解析键盘映射
-        var list = keyChanges.Select(v => (GamepadKeyType)Enum.ToObject(typeof(GamepadKeyType), v)).ToList();
+        var list = keyChanges.Select(v => (GamepadKeyType)v).ToList();
 
-        // Each byte is converted with Enum.ToObject, which also accepts values with no named
+        // Each byte is cast to the enum, which also accepts values with no named
         // member, so unknown codes are stored as bare numeric enum values.
         vm.BeforeKeyCollection.Clear();
         foreach (var key in list)

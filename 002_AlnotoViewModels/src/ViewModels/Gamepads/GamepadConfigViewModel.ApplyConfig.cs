@@ -355,13 +355,13 @@ namespace Alnoto.ViewModels.Gamepads
                 retryCount++;
             }
 
-            // A good reply replaces the held key list. Enum.ToObject also accepts bytes that have
+            // A good reply replaces the held key list. The cast also accepts bytes that have
             // no named member; those fall to the default case of the remap switch and are sent as
             // 0.
             if (beforeKeyBytes != null && beforeKeyBytes.Length > 0)
             {
                 var beforeKeys = beforeKeyBytes
-                    .Select(v => (GamepadKeyType)Enum.ToObject(typeof(GamepadKeyType), v))
+                    .Select(v => (GamepadKeyType)v)
                     .ToList();
                 // The same collection instance is kept and refilled rather than replaced.
                 BeforeKeyCollection.Clear();

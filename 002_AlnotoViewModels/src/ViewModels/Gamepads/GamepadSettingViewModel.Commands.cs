@@ -24,8 +24,8 @@ using Alnoto.Storage.Domain.Configs;
 namespace Alnoto.ViewModels.Gamepads
 {
     /// <summary>
-    /// ViewModel商品游戏手柄设置管理
-    /// GamepadSetting.Commands.cs - 所有手柄命令
+    /// 游戏手柄设置管理 ViewModel
+    /// GamepadSettingViewModel.Commands.cs - 所有手柄命令
     /// </summary>
     public partial class GamepadSettingViewModel
     {
@@ -298,7 +298,7 @@ namespace Alnoto.ViewModels.Gamepads
                 else
                 {
                     // 解析设备返回的数据
-                    var deviceKeys = currentData.Select(v => (GamepadKeyType)Enum.ToObject(typeof(GamepadKeyType), v)).ToList();
+                    var deviceKeys = currentData.Select(v => (GamepadKeyType)v).ToList();
                     
                     // 验证数据一致性
                     if (BeforeKeyCollection.Count > 0)
